@@ -297,10 +297,13 @@ public class VoxelDamageManager : MonoBehaviour {
 			}
 		}
 		
-		// Reaching totalHP ends the round. isDead, set inside the coroutine, stops it from
-		// starting again.
+		// Reaching totalHP ends the round for the player and crushes an AI. isDead stops either
+		// from starting again.
 		if (destroyedChunks >= totalHP && isPlayer) {
 			StartCoroutine(GameOverByPlayerDeath());
+		}
+		if (destroyedChunks >= totalHP && !isPlayer) {
+			AIisDead();
 		}
 
 		// Smoke starts once damage passes half of HP: with 1000 HP, at 501 chunks.

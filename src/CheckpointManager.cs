@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CheckpointManager : MonoBehaviour
+{
+    public GameObject[] checkpoints;
+    public Material checkpointMatAlt;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace TankAI
+{
+    public class TankAITH : MonoBehaviour
+    {
+        public Transform centerOfMass;
+    }
+}
