@@ -33,14 +33,14 @@ namespace UnityEngine
 
         internal static void Print(string line) { Output(string.Format(CultureInfo.InvariantCulture, "[{0,6:F2}] {1}", clock, line)); }
         internal static string SceneName(int index) { return scenes.ContainsKey(index) ? scenes[index].Key : null; }
-        internal static IEnumerable<GameObject> SceneObjects() { return all.Where(g => !g.isPrefab && !g.destroyed).ToArray(); }
+        internal static IEnumerable<GameObject> SceneObjects() { return all.Where(g => !g.destroyed && !g.inPrefab).ToArray(); }
 
         public static void RegisterScene(int buildIndex, string name, Action build) { scenes[buildIndex] = new KeyValuePair<string, Action>(name, build); }
 
         /// Clears every object, scheduled call, clock, input and the time scale.
         public static void Reset()
         {
-            foreach (GameObject g in all.ToArray()) g.destroyed = true;
+            foreach (GameObject g in all.ToArray()) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
             all.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); errors.Clear();
             Input.axes.Clear(); Input.held.Clear(); Input.down.Clear(); Input.mouse = Input.mouseDown = Input.mouseUp = false;
             Time.timeScale = 1f; Time.time = 0f; clock = 0f; levelLoadTime = 0f; fixedAccumulator = 0f;
@@ -51,7 +51,7 @@ namespace UnityEngine
         /// Marks an object built by a scene builder as a prefab: kept out of the scene, copied by Instantiate.
         public static GameObject Prefab(GameObject g)
         {
-            GameObject.Walk(g.transform, t => t.gameObject.isPrefab = true);
+            g.isPrefab = true;
             return g;
         }
 
@@ -135,7 +135,7 @@ namespace UnityEngine
         {
             List<MonoBehaviour> list = new List<MonoBehaviour>();
             foreach (GameObject g in all.ToArray())
-                if (!g.isPrefab && g.activeInHierarchy)
+                if (g.activeInHierarchy && !g.inPrefab)
                     foreach (Component c in g.components.ToArray())
                     {
                         MonoBehaviour m = c as MonoBehaviour;

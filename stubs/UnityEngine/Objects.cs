@@ -76,14 +76,15 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy { get { return active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
-        internal bool live { get { return !isPrefab && !destroyed && activeInHierarchy; } }
+        internal bool inPrefab { get { return transform.root.gameObject.isPrefab; } }
+        internal bool live { get { return !inPrefab && !destroyed && activeInHierarchy; } }
 
         public void SetActive(bool value)
         {
             if (active == value) return;
             List<Component> before = Engine.Scripts(this, true);
             active = value;
-            if (isPrefab || Engine.loading) return;
+            if (inPrefab || Engine.loading) return;
             if (value)
                 foreach (Component c in Engine.Scripts(this, true)) Engine.Activate(c);
             else
@@ -103,6 +104,7 @@ namespace UnityEngine
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             Component c = Attach((Component)Activator.CreateInstance(type));
+            foreach (FieldInfo f in Cloner.Serialized(type)) if (f.GetValue(c) == null) f.SetValue(c, Cloner.Empty(f.FieldType));
             if (live && !Engine.loading) Engine.Activate(c);
             return c;
         }
@@ -331,7 +333,24 @@ namespace UnityEngine
                 foreach (object e in l) copy.Add(Remap(e, map));
                 return copy;
             }
+            if (v != null && Plain(v.GetType()))
+            {
+                object copy = Activator.CreateInstance(v.GetType());
+                foreach (FieldInfo f in v.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public)) f.SetValue(copy, Remap(f.GetValue(v), map));
+                return copy;
+            }
             return v;
+        }
+
+        static bool Plain(Type t) { return t.IsClass && t.IsSerializable && t != typeof(string) && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t); }
+
+        // What Unity's serializer leaves in a field it creates: never null for strings, arrays, lists and serializable classes.
+        internal static object Empty(Type t)
+        {
+            if (t == typeof(string)) return "";
+            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+            return Plain(t) && t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : null;
         }
     }
 }

@@ -205,9 +205,9 @@ namespace UnityEngine
             int axis = overlap.x < overlap.y ? (overlap.x < overlap.z ? 0 : 2) : (overlap.y < overlap.z ? 1 : 2);
             Vector3 n = Vector3.zero;
             n[axis] = a.center[axis] >= b.center[axis] ? 1f : -1f;
-            float share = ra != null && rb != null ? 0.5f : 1f;
-            if (ra != null) ra.transform.position += n * overlap[axis] * share;
-            if (rb != null) rb.transform.position -= n * overlap[axis] * share;
+            float shareA = ra == null ? 0f : (rb == null ? 1f : rb.mass / (ra.mass + rb.mass));
+            if (ra != null) ra.transform.position += n * overlap[axis] * shareA;
+            if (rb != null) rb.transform.position -= n * overlap[axis] * (1f - shareA);
             if (ra != null && rb != null)
             {
                 float va = Vector3.Dot(ra.velocity, n), vb = Vector3.Dot(rb.velocity, n);
