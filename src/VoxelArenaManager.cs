@@ -76,21 +76,6 @@ public class VoxelArenaManager : MonoBehaviour {
 			i++;
 		}
 
-		StartCoroutine(PreparePlayerValues());
-		// PoolAllCars reads maxPoolSize and spawnDelay now, so the PlayerPrefs overrides applied
-		// below reach InvokeRepeating only on a later call.
-		PoolAllCars();
-
-		//populate values with wave data
-		currentWave = 1;
-		currentOpponentCount = 0;
-		deadOpponentCount = 0;
-		totalDamage = 0;
-		UpdateScore(totalDamage);
-		UpdateOppCounter(deadOpponentCount);
-		redText = redTextLabel.GetComponentInChildren<Text> ();
-		greenText = greenTextLabel.GetComponentInChildren<Text> ();
-
 		if(TankArenaManager.Instance == null) {
 			// A prefs value of 0 or less, which includes a missing key, keeps the inspector value.
 			int maxOppInPrefs = PlayerPrefs.GetInt(PlayersList.Instance.getPrefsPrefix()+"_maxOpponentsCar");
@@ -103,6 +88,21 @@ public class VoxelArenaManager : MonoBehaviour {
 		if(delayInPrefs > 0) {
 			spawnDelay = delayInPrefs;
 		}
+
+		StartCoroutine(PreparePlayerValues());
+		// PoolAllCars starts the spawn timer with spawnDelay, so the PlayerPrefs overrides are
+		// applied above.
+		PoolAllCars();
+
+		//populate values with wave data
+		currentWave = 1;
+		currentOpponentCount = 0;
+		deadOpponentCount = 0;
+		totalDamage = 0;
+		UpdateScore(totalDamage);
+		UpdateOppCounter(deadOpponentCount);
+		redText = redTextLabel.GetComponentInChildren<Text> ();
+		greenText = greenTextLabel.GetComponentInChildren<Text> ();
 
 		gameMode = 0;
 		
@@ -118,10 +118,10 @@ public class VoxelArenaManager : MonoBehaviour {
 
 			int maxCarIndex = PlayerPrefs.GetInt(PlayersList.Instance.getPrefsPrefix()+"CarIndex");
 			// Opponent choice widens with the saved car index: index 2 gives maxIntRange 6, capped
-			// at the last active index, and Range's exclusive max never picks that one.
+			// at the number of active kinds, Range's exclusive max.
 			int maxIntRange = maxCarIndex+4;
-			if(maxIntRange >= PlayersList.Instance.activeOpponentIndexes.Length-1) {
-					maxIntRange = PlayersList.Instance.activeOpponentIndexes.Length-1;
+			if(maxIntRange >= PlayersList.Instance.activeOpponentIndexes.Length) {
+					maxIntRange = PlayersList.Instance.activeOpponentIndexes.Length;
 			}
 			for(int p = 0; p < maxPoolSize; p++) {
 				int spawnedCarIndex = Random.Range(0, maxIntRange);
@@ -218,14 +218,15 @@ public class VoxelArenaManager : MonoBehaviour {
 
 	void ActivateNewOpponent(GameObject g) {
 		g.SetActive(true);
-		// The exclusive int max means the last free spawn point is never picked this round.
-		int maxSpans = allSpanPositions.Count-1;
+		// The exclusive int max covers every free spawn point.
+		int maxSpans = allSpanPositions.Count;
 		int randIndex = Random.Range(0,maxSpans);
 		g.transform.position = allSpanPositions[randIndex].position;
 		g.transform.position = allSpanPositions[randIndex].position;
 		// The used point is taken out of the free list so the next spawns go elsewhere.
+		Transform usedSpawn = allSpanPositions[randIndex];
 		allSpanPositions.RemoveAt(randIndex);
-		StartCoroutine(RestoreSpawnAtIndex(randIndex));
+		StartCoroutine(RestoreSpawnAtIndex(usedSpawn));
 
 		g.GetComponent<Rigidbody>().isKinematic = false;
 		minimap.RegisterNewMiniMapBlip(g);
@@ -244,18 +245,11 @@ public class VoxelArenaManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// After three spawn delays, re-adds the child at this index of the parent; that index was
-	/// taken from the shrinking free list, so it may be a different point.
+	/// After three spawn delays, puts the used point back in the free list.
 	/// </summary>
-	IEnumerator RestoreSpawnAtIndex(int index) {
+	IEnumerator RestoreSpawnAtIndex(Transform usedSpawn) {
 		yield return new WaitForSeconds(spawnDelay*3f);
-		int i = 0;
-		foreach(Transform t in spawnPositionsParent) {
-			if(i == index) {
-				allSpanPositions.Add(t);
-			}
-			i++;
-		}
+		allSpanPositions.Add(usedSpawn);
 	}
 
 	/// <summary>

@@ -1,0 +1,88 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ArenaTests
+{
+    static VoxelArenaManager Arena { get { return Play.Find<VoxelArenaManager>("SimulatorManager"); } }
+
+    [Fact]
+    public void OpponentSpawnsCrashesIsCrushedAndIsRecycled()
+    {
+        Play.Scene(2, "isSpecial", "No");
+        Play.Run(5.1f);
+        Assert.Single(Arena.activeAiTransforms);
+        Assert.Equal("Opponent ready!", Arena.greenTextLabel.GetComponent<Text>().text);
+        VoxelDamageManager player = Play.Find<VoxelDamageManager>("PlayerCar");
+
+        VoxelDamageManager wreck = null;
+        for (int i = 0; i < 60 && wreck == null; i++)
+        {
+            Play.Run(0.5f);
+            wreck = Arena.allAiTransforms.Select(t => t.GetComponent<VoxelDamageManager>()).FirstOrDefault(v => v.isDead);
+        }
+        Assert.NotNull(wreck);
+        Assert.True(player.destroyedChunks > 0);
+        Assert.True(Arena.totalDamage > 0);
+        Assert.Equal("Opponents crushed: 1", Arena.oppCounterLabel.text);
+        Assert.Equal("Opponent crushed!", Arena.redTextLabel.GetComponent<Text>().text);
+        Play.Run(1.3f);
+        Assert.Equal("Time Added!", Arena.greenTextLabel.GetComponent<Text>().text);
+
+        Play.Run(15.5f);
+        Assert.False(wreck.isDead);
+        Assert.False(wreck.isActive);
+        Assert.Equal(0, wreck.destroyedChunks);
+        Assert.Equal(8000, wreck.voxelVolume.GetCurrentFrame().CountVoxels());
+        Assert.True((Arena.inactivePosition.position - wreck.transform.position).magnitude < 5f);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Theory]
+    [InlineData("No", 4)]
+    [InlineData("Yes", 2)]
+    public void ScoreIsDamageScaledDown(string special, int score)
+    {
+        Play.Scene(2, "isSpecial", special);
+        Play.Run(0.1f);
+        Arena.UpdateScore(10);
+        Assert.Equal("Total Damage: $" + score, Arena.scoreLabel.text);
+    }
+
+    [Fact]
+    public void PrefsSetTheSpawnIntervalAndCap()
+    {
+        Play.Scene(2, "_spawnDelayCar", "2", "_maxOpponentsCar", "3");
+        Play.Run(9.1f);
+        Assert.Equal(3, Arena.activeAiTransforms.Length);
+        Assert.Equal(2, Arena.allSpanPositions.Count);
+        Play.Run(4f);
+        Assert.Equal(3, Arena.currentOpponentCount);
+        Play.Run(4f);
+        Assert.Equal(Arena.spawnPositions.OrderBy(t => t.name), Arena.allSpanPositions.OrderBy(t => t.name));
+    }
+
+    [Fact]
+    public void PoolHoldsEveryOpponentKind()
+    {
+        Play.Scene(2);
+        Play.Run(0.1f);
+        Assert.Equal(new[] { "LaserCar(Clone)", "OpponentCar(Clone)" }, Arena.allAiTransforms.Select(t => t.name).Distinct().OrderBy(n => n));
+    }
+
+    [Fact]
+    public void PlayerCrushedEndsTheRun()
+    {
+        Play.Scene(2, "CarIndex", "1", "ResistValue_1", "12.3");
+        Play.Run(1f);
+        VoxelDamageManager player = Play.Find<VoxelDamageManager>("PlayerCar");
+        Assert.Equal(6013, player.totalHP);
+        player.UpdateChunks(player.totalHP, player.voxelVolume.gameObject);
+        Assert.Equal("Player crushed!", Arena.redTextLabel.GetComponent<Text>().text);
+        Play.Run(3.1f);
+        Assert.True(Play.Logged("Ad: banner shown"));
+        Assert.True(MenuHandlerGameplay.Instance.gameoverCanvas.activeSelf);
+        Assert.False(GameManager.I.inGame);
+    }
+}
