@@ -497,17 +497,17 @@ public class Turret_CS : MonoBehaviour
                 int count = 0;
                 foreach (Transform store in vam.activeAiTransforms)
                 {
-                    distances[count] = (store.position - this.transform.position).sqrMagnitude;
+                    distances[count] = store.GetComponent<VoxelDamageManager>().isDead ? float.PositiveInfinity : (store.position - this.transform.position).sqrMagnitude;
                     count++;
                 }
                 float minDistance = MinValue(distances);
                 int avoidIndex = 0;
                 int finalIndex = 0;
+                currentTargetDistance = minDistance;
                 foreach (float tempfloat in distances)
                 {
-                    // When several distances tie for the minimum, the last one that is alive wins.
-                    // If the nearest are all dead, index 0 and the old currentTargetDistance are
-                    // used.
+                    // Wrecks count as infinitely far, so the nearest live opponent wins (the last one
+                    // on a tie); with none alive the distance is infinite and there is no target.
                     if (tempfloat == minDistance)
                     {
                         if (!vam.activeAiTransforms[finalIndex].GetComponent<VoxelDamageManager>().isDead)
@@ -546,12 +546,13 @@ public class Turret_CS : MonoBehaviour
                 int count = 0;
                 foreach (Transform store in TankArenaManager.Instance.activeAiTransforms)
                 {
-                    distances[count] = (store.position - this.transform.position).sqrMagnitude;
+                    distances[count] = store.GetComponent<VoxelDamageManager>().isDead ? float.PositiveInfinity : (store.position - this.transform.position).sqrMagnitude;
                     count++;
                 }
                 float minDistance = MinValue(distances);
                 int avoidIndex = 0;
                 int finalIndex = 0;
+                currentTargetDistance = minDistance;
                 foreach (float tempfloat in distances)
                 {
                     if (tempfloat == minDistance)

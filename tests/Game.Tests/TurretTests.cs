@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class TurretTests
+{
+    static VoxelArenaManager Arena { get { return Play.Find<VoxelArenaManager>("SimulatorManager"); } }
+    static Turret_CS PlayerTurret { get { return GameObject.Find("PlayerCar").transform.FindChild("TurretMount").GetComponent<Turret_CS>(); } }
+
+    static int Count(string name) { return Object.FindObjectsOfType<Rigidbody>().Count(r => r.name == name); }
+
+    // Holds an opponent still at a point on the player's line of fire.
+    static VoxelDamageManager Park(Transform car, float z)
+    {
+        car.GetComponent<SAICSmartAICar>().enabled = false;
+        car.GetComponent<NavMeshAgent>().enabled = false;
+        car.GetComponent<Rigidbody>().isKinematic = true;
+        car.position = new Vector3(0f, 0.51f, z);
+        return car.GetComponent<VoxelDamageManager>();
+    }
+
+    [Fact]
+    public void TurretsSeekAndFireAtEachOther()
+    {
+        Play.Scene(2, "isSpecial", "No");
+        Play.Run(7.2f);
+        Transform opponent = Arena.activeAiTransforms[0];
+        Turret_CS enemy = opponent.GetComponentInChildren<Turret_CS>();
+        Assert.Equal(opponent.FindChild("COM"), PlayerTurret.target);
+        Assert.Equal(GameObject.Find("PlayerCar").transform.FindChild("CoM"), enemy.target);
+        Assert.Equal(270f, PlayerTurret.turretDegreesPerSecond);
+
+        bool playerFired = false, enemyFired = false;
+        for (int i = 0; i < 300 && !(playerFired && enemyFired); i++)
+        {
+            Engine.Frame(0.02f);
+            playerFired |= Count("Shell(Clone)") > 0;
+            enemyFired |= enemy.isLaser ? enemy.GetComponentInChildren<csLaserFireController>().firing : Count("Bullet(Clone)") > 0;
+        }
+        Assert.True(playerFired);
+        Assert.True(enemyFired);
+    }
+
+    [Fact]
+    public void NearestLiveOpponentIsTheTarget()
+    {
+        Play.Scene(2, "_spawnDelayCar", "1", "_maxOpponentsCar", "2");
+        Play.Run(6.1f);
+        PlayerTurret.layerMask = 0;
+        Transform near = Arena.activeAiTransforms[0], far = Arena.activeAiTransforms[1];
+        Park(near, 10f).isDead = true;
+        VoxelDamageManager farDamage = Park(far, 20f);
+        Play.Run(2f);
+        Assert.Equal(far.FindChild("COM"), PlayerTurret.target);
+
+        farDamage.isDead = true;
+        Play.Run(2f);
+        Assert.Null(PlayerTurret.target);
+    }
+
+    [Fact]
+    public void ShotsAreSpacedByTheCooldown()
+    {
+        Play.Scene(2);
+        Play.Run(5.1f);
+        Park(Arena.activeAiTransforms[0], 12f);
+        List<float> shots = new List<float>();
+        HashSet<Rigidbody> seen = new HashSet<Rigidbody>();
+        for (int i = 0; i < 400; i++)
+        {
+            Engine.Frame(0.02f);
+            foreach (Rigidbody shell in Object.FindObjectsOfType<Rigidbody>().Where(r => r.name == "Shell(Clone)"))
+                if (seen.Add(shell)) shots.Add(Time.time);
+        }
+        // The idle timer runs before the first shot, so the first cooldown may end early.
+        Assert.True(shots.Count >= 3, string.Join(",", shots));
+        for (int i = 2; i < shots.Count; i++) Assert.True(shots[i] - shots[i - 1] >= PlayerTurret.timerLimit - 0.03f, string.Join(",", shots));
+    }
+
+    [Fact]
+    public void LockHoldsTheTargetUntilItLeavesRange()
+    {
+        Play.Scene(2, "_spawnDelayCar", "1");
+        Play.Run(6.1f);
+        PlayerTurret.layerMask = 0;
+        Transform first = Arena.activeAiTransforms[0], second = Arena.activeAiTransforms[1];
+        Park(first, 10f);
+        Park(second, 30f);
+        Play.Run(2f);
+        Assert.Equal(first.FindChild("COM"), PlayerTurret.target);
+
+        TankLockTarget lockButton = Play.Find<TankLockTarget>("LockButton");
+        lockButton.LockToggleOnClick();
+        Park(second, 5f);
+        Play.Run(2f);
+        Assert.Equal(first.FindChild("COM"), PlayerTurret.target);
+
+        Park(first, 100f);
+        Play.Run(2f);
+        Assert.Equal(second.FindChild("COM"), PlayerTurret.target);
+        Assert.False(lockButton.locked);
+        Assert.True(PlayerTurret.canSeek);
+    }
+}
