@@ -33,12 +33,11 @@ public class Oil : MonoBehaviour {
 		// The AI gets a much stronger spin kick (10000) than the player (250).
 		ai.GetComponent<Rigidbody> ().AddRelativeTorque (Vector3.up * 10000f, ForceMode.Acceleration);
 
-		wheelColliders = ai.GetComponentsInChildren<WheelCollider> ();
+		WheelCollider[] wheelColliders = ai.GetComponentsInChildren<WheelCollider> ();
 
-		// The arrays are fields shared across calls; a second car entering within 2 s overwrites
-		// them, and the first coroutine then restores the wrong car's wheels.
-		defaultSlips = new float[wheelColliders.Length];
-		frictionCurves = new WheelFrictionCurve[wheelColliders.Length];
+		// Each slip keeps its own car's wheels and values, so it restores them whoever else enters.
+		float[] defaultSlips = new float[wheelColliders.Length];
+		WheelFrictionCurve[] frictionCurves = new WheelFrictionCurve[wheelColliders.Length];
 
 		for (int i = 0; i < wheelColliders.Length; i++) {
 			// The original sideways stiffness is saved so it can be put back after 2 seconds.
@@ -62,10 +61,10 @@ public class Oil : MonoBehaviour {
 	IEnumerator SlipPlayer (){
 		GameObject player = ALRORIOSingleton<GameManager>.I.playerObject;
 
-		wheelColliders = player.GetComponentsInChildren<WheelCollider> ();
+		WheelCollider[] wheelColliders = player.GetComponentsInChildren<WheelCollider> ();
 
-		defaultSlips = new float[wheelColliders.Length];
-		frictionCurves = new WheelFrictionCurve[wheelColliders.Length];
+		float[] defaultSlips = new float[wheelColliders.Length];
+		WheelFrictionCurve[] frictionCurves = new WheelFrictionCurve[wheelColliders.Length];
 
 		player.GetComponent<Rigidbody> ().AddRelativeTorque (Vector3.up * 250f, ForceMode.Acceleration);
 
