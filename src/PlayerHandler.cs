@@ -192,7 +192,7 @@ public class PlayerHandler : MonoBehaviour
             boostParticles.SetActive(true);
 
             // Slows time to half and widens the field of view for 0.8 s of scaled time. The next
-            // 0.2 s narrows it to 60 before time speeds back up; fov is never returned to 30 here.
+            // 0.2 s narrows it to 60 before time speeds back up and fov returns to fovCache.
             Time.timeScale = 0.5f;
             fov = 70f;
             ALRORIOSingleton<GameManager>.I.vcc.GetComponent<WarpBoost>().warpParticle.SetActive(true);
@@ -207,6 +207,7 @@ public class PlayerHandler : MonoBehaviour
             yield return new WaitForSeconds(.2f);
 
             Time.timeScale = 1f;
+            fov = fovCache;
 
             showBoostParticles = false;
 
@@ -232,8 +233,8 @@ public class PlayerHandler : MonoBehaviour
 
 
         // Converts the yaw from 0–360 to a signed heading: up to 180 it stays as it is, and above
-        // that it becomes negative. For example, 350 becomes -10. A yaw of exactly 0 becomes -360.
-        if (transform.eulerAngles.y > 0)
+        // that it becomes negative. For example, 350 becomes -10, and 0 stays 0.
+        if (transform.eulerAngles.y >= 0)
         {
             if (transform.eulerAngles.y < 180)
                 center = transform.eulerAngles.y;
