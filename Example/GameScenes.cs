@@ -138,6 +138,7 @@ public static class GameScenes
         vc.maxSpeedForward = 20f;
         vc.wheels = car.GetComponentsInChildren<WheelCollider>().Select(w => new Wheel { wheelCollider = w }).ToArray();
         car.AddComponent<PlayerHealth>();
+        car.AddComponent<AudioSource>().loop = true;
         PlayerHandler ph = car.AddComponent<PlayerHandler>();
         ph.boostParticles = Inactive(Obj("BoostParticles", car.transform));
         ph.boostParticles.AddComponent<AudioSource>().enabled = false;

@@ -302,9 +302,9 @@ public class MenuHandlerGameplay : MonoBehaviour {
 
     public void EnableSound()
     {
-        // A missing key reads as 0, so the first press turns sound on (and writes 1), even though
-        // Start treats a missing key as sound on.
-        if (PlayerPrefs.GetInt(PlayersList.Instance.getPrefsPrefix() + "PlayerVolume") == 0)
+        // A missing key reads as 1 (sound on), as Start treats it, so the first press turns sound
+        // off.
+        if (PlayerPrefs.GetInt(PlayersList.Instance.getPrefsPrefix() + "PlayerVolume", 1) == 0)
         {
             PlayerPrefs.SetInt(PlayersList.Instance.getPrefsPrefix() + "PlayerVolume", 1);
             AudioListener.volume = 1;
