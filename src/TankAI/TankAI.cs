@@ -58,7 +58,7 @@ namespace TankAI
         }
 
         /// <summary>
-        /// True when a ray from the turret meets nothing before it reaches the target's surroundings.
+        /// True when a ray from the turret meets nothing, or first meets the collider around pos.
         /// </summary>
         protected bool LOS(Vector3 pos)
         {
@@ -69,7 +69,7 @@ namespace TankAI
             {
                 return true;
             }
-            return hit.transform.root == transform.root || hit.distance >= distance - 2f;
+            return hit.collider.bounds.Contains(pos);
         }
 
         protected void Shoot(Vector3 pos)

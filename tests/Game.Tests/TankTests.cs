@@ -1,0 +1,143 @@
+using System.Linq;
+using TankAI;
+using UnityEngine;
+using Xunit;
+
+public class TankTests
+{
+    static VoxelArenaManager Arena { get { return Play.Find<VoxelArenaManager>("SimulatorManager"); } }
+    static Vector3 PlayerPosition { get { return GameObject.Find("PlayerTank").transform.position; } }
+
+    static int Shells() { return Object.FindObjectsOfType<Rigidbody>().Count(r => r.name.StartsWith("TankShell")); }
+
+    // One tank of a personality, placed before the pool spawns any.
+    static GameObject Tank(string name, float x, float z)
+    {
+        GameObject prefab = PlayersList.Instance.opponent.Select(o => o.prefab).First(p => p.name == name);
+        GameObject tank = (GameObject)Object.Instantiate(prefab, new Vector3(x, 0.51f, z), Quaternion.identity);
+        Engine.Frame(0.02f);
+        return tank;
+    }
+
+    [Fact]
+    public void AiTanksSpawnFightAndPauseWithTheGame()
+    {
+        Play.Scene(3);
+        Play.Run(5.1f);
+        Transform tank = Arena.activeAiTransforms[0];
+        Assert.Equal(tank, TankArenaManager.Instance.activeAiTransforms[0]);
+        Play.Run(12f);
+        Assert.Equal(Arena.activeAiTransforms, TankArenaManager.Instance.activeAiTransforms);
+        Assert.Contains(Arena.allAiTransforms, t => t.GetComponent<VoxelDamageManager>().isDead);
+        Assert.NotEqual("Score: 0", TankArenaManager.Instance.scoreLabel.text);
+
+        MenuHandlerGameplay.Instance.PauseGame();
+        Assert.All(TankArenaManager.Instance.activeAiTransforms, t => Assert.False(t.GetComponent<TankAI.TankAI>().enabled));
+        Vector3 at = tank.position;
+        Play.Run(1f);
+        Assert.Equal(at, tank.position);
+        MenuHandlerGameplay.Instance.PauseGame();
+        Assert.All(TankArenaManager.Instance.activeAiTransforms, t => Assert.True(t.GetComponent<TankAI.TankAI>().enabled));
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void ShellsLandOnTargetsInReachAndFlyLevelOutOfReach()
+    {
+        Play.Scene(3);
+        GameObject tank = Tank("BlueHeron", 0f, -30f);
+        tank.GetComponent<TankAI.TankAI>().enabled = false;
+        TankShooting shooting = tank.GetComponent<TankShooting>();
+        Transform fire = tank.transform.FindChild("TankTurret/FireTransform");
+        Vector3 target = fire.position + new Vector3(0f, 0f, 20f);
+        shooting.Fire(target);
+        Rigidbody shell = Object.FindObjectsOfType<Rigidbody>().Single(r => r.name == "TankShell1(Clone)");
+        float flight = 2f * shell.velocity.y / -Physics.gravity.y;
+        Assert.Equal(24f, shell.velocity.magnitude, 2);
+        Assert.Equal(20f, shell.velocity.z * flight, 1);
+
+        Play.Run(0.5f);
+        shooting.Fire(fire.position + new Vector3(0f, 0f, 200f));
+        Rigidbody level = Object.FindObjectsOfType<Rigidbody>().Last(r => r.name == "TankShell1(Clone)");
+        Assert.Equal(0f, level.velocity.y, 2);
+        Assert.Equal(24f, level.velocity.z, 2);
+    }
+
+    [Fact]
+    public void OneShotPerReloadUntilTheRoundsRunOut()
+    {
+        Play.Scene(3);
+        TankShooting shooting = Tank("BlueHeron", 0f, -30f).GetComponent<TankShooting>();
+        Assert.Equal(20, shooting.roundsLeft);
+        Vector3 target = new Vector3(0f, 1f, 0f);
+        shooting.Fire(target);
+        shooting.Fire(target);
+        Assert.Equal(1, Shells());
+        Play.Run(0.32f);
+        shooting.Fire(target);
+        Assert.Equal(2, Shells());
+        shooting.roundsLeft = 0;
+        Play.Run(0.32f);
+        shooting.Fire(target);
+        Play.Run(0.32f);
+        shooting.Fire(target);
+        Assert.Equal(3, Shells());
+    }
+
+    [Fact]
+    public void RedFalconShootsAndRetreats()
+    {
+        Play.Scene(3);
+        GameObject tank = Tank("RedFalcon", 0f, -15f);
+        Play.Run(1f);
+        float away = (tank.GetComponent<NavMeshAgent>().destination - PlayerPosition).magnitude;
+        Assert.InRange(away, 7.9f, 25.1f);
+        Assert.True(Shells() > 0);
+    }
+
+    [Fact]
+    public void BlueHeronOnlyTracks()
+    {
+        Play.Scene(3);
+        GameObject tank = Tank("BlueHeron", 0f, -15f);
+        Play.Run(1f);
+        Assert.Equal(PlayerPosition, tank.GetComponent<TankAIDQ>().target);
+        Assert.Equal(0f, tank.GetComponent<NavMeshAgent>().remainingDistance);
+        Assert.Equal(0, Shells());
+    }
+
+    [Fact]
+    public void DefaultClosesInAndStopsNear()
+    {
+        Play.Scene(3);
+        GameObject.Find("PlayerTank").transform.position = new Vector3(10f, 0.51f, 0f);
+        GameObject tank = Tank("Default", 10f, -30f);
+        Play.Run(1f);
+        Assert.Equal(PlayerPosition.z, tank.GetComponent<NavMeshAgent>().destination.z, 1);
+        Assert.True(tank.transform.position.z > -29f);
+        Play.Run(4f);
+        Vector3 stopped = tank.transform.position;
+        Assert.True((stopped - PlayerPosition).magnitude <= 12.5f);
+        Play.Run(0.5f);
+        Assert.Equal(stopped, tank.transform.position);
+    }
+
+    [Fact]
+    public void GreyWolfMovesWhenItCannotSeeAndWandersWithNoEnemy()
+    {
+        Play.Scene(3);
+        GameObject wall = new GameObject("Wall");
+        wall.transform.position = new Vector3(0f, 1f, -10f);
+        wall.AddComponent<BoxCollider>().size = new Vector3(10f, 4f, 1f);
+        GameObject tank = Tank("GreyWolf", 0f, -20f);
+        Play.Run(0.1f);
+        Assert.Equal(PlayerPosition.x, tank.GetComponent<NavMeshAgent>().destination.x, 1);
+        Assert.Equal(PlayerPosition.z, tank.GetComponent<NavMeshAgent>().destination.z, 1);
+
+        GameObject.Find("PlayerTank").GetComponent<VoxelDamageManager>().isDead = true;
+        GameObject alone = Tank("GreyWolf", 20f, 20f);
+        Assert.Equal(TankAI.TankAI.noTarget, alone.GetComponent<TankAIZun>().target);
+        Vector3 wander = alone.GetComponent<NavMeshAgent>().destination - alone.transform.position;
+        Assert.InRange(new Vector3(wander.x, 0f, wander.z).magnitude, 0f, 15f);
+    }
+}
