@@ -64,9 +64,8 @@ public class Wander : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        int animIndexCount = walkAnimationName.Length - 1;
-        // The integer Range upper bound is exclusive, so the last walk animation is never chosen;
-        // with one entry the index is always 0.
+        int animIndexCount = walkAnimationName.Length;
+        // The integer Range upper bound is exclusive, so any walk animation can be chosen.
         int animIndex = UnityEngine.Random.Range(0, animIndexCount);
         ve.charAnimator.PlayInFixedTime(walkAnimationName[animIndex]);
 
@@ -211,8 +210,8 @@ public class Wander : MonoBehaviour
 
     public void StartLimp()
     {
-        int animIndexCount = jumpAnimationName.Length - 1;
-        // As in Start, the last jump animation is never picked.
+        int animIndexCount = jumpAnimationName.Length;
+        // As in Start, any jump animation can be picked.
         int animIndex = UnityEngine.Random.Range(0, animIndexCount);
         ve.charAnimator.PlayInFixedTime(jumpAnimationName[animIndex]);
     }
