@@ -19,7 +19,13 @@ public static class ArenaScene
         GameScenes.Simulator(VoxelArenaManager.Type.Car, hud, GameScenes.HealthPickUp(), new Vector3(150f, 0.51f, 150f),
             new Vector3(25f, 0.51f, 0f), new Vector3(-25f, 0.51f, 0f), new Vector3(25f, 0.51f, 30f), new Vector3(-25f, 0.51f, 30f), new Vector3(0f, 0.51f, -30f));
         Obj("Spawner", null, start.x, start.y, start.z).AddComponent<SceneVehicleSpawner>();
-        GameScenes.PlayerCar("PlayerCar", gm, start, shell);
+        GameObject player = GameScenes.PlayerCar("PlayerCar", gm, start, shell);
+        GameObject smart = Obj("SmartCollider", player.transform);
+        smart.AddComponent<MeshCollider>();
+        SmartCollider smartCollider = smart.AddComponent<SmartCollider>();
+        smartCollider.chunkContainer = Obj("Chunks", smart.transform);
+        Chunk(smartCollider.chunkContainer.transform, "Chunk Rear", -2f);
+        Chunk(smartCollider.chunkContainer.transform, "Chunk Front", 0f);
         Obj("LockButton", hud).AddComponent<TankLockTarget>();
         players.opponent = new[]
         {
@@ -40,6 +46,13 @@ public static class ArenaScene
         GameObject oil = Obj("Oil", null, 0f, 0.1f, 34f);
         Box(oil, 4f, 0.2f, 4f, true);
         oil.AddComponent<Oil>();
+    }
+
+    // A chunk of the car's body mesh: half its length, from z to z + 2.
+    static void Chunk(Transform container, string name, float z)
+    {
+        Mesh mesh = new Mesh { name = name, vertices = new[] { new Vector3(-1f, -0.5f, z), new Vector3(1f, 0.5f, z + 2f) } };
+        Obj(name, container).AddComponent<MeshFilter>().sharedMesh = mesh;
     }
 
     static PowerUpVoxel PickUp(string name, float z)

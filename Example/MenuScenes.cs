@@ -22,8 +22,10 @@ public static class MenuScenes
         orbit.gameObject.AddComponent<Camera>();
         orbit.target = car;
         orbit.distance = 8f;
-        Obj("ModHandler").AddComponent<ModHandler>();
-        Inactive(Obj("ModPanel"));
+        ModHandler mods = Obj("ModHandler").AddComponent<ModHandler>();
+        Inactive(Obj("ModPanel", mods.transform));
+        Obj("OpenModButton", mods.transform);
+        Obj("CloseModButton", mods.transform);
     }
 
     public static void Editor()

@@ -104,7 +104,8 @@ public static class Program
 
     static object Convert(string arg, Type type)
     {
-        if (type == typeof(GameObject)) return GameObject.Find(arg);
+        // A button's reference may name an inactive object: it is looked up among the children too.
+        if (type == typeof(GameObject)) return GameObject.Find(arg) ?? UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.Find(arg)).Where(t => t != null).Select(t => t.gameObject).FirstOrDefault();
         if (type == typeof(Vector3))
         {
             float[] v = arg.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();

@@ -10,6 +10,7 @@ public class SloMoCamUI : MonoBehaviour {
 
 	public GameObject bgImg;
 	public GameObject textLabel;
+	private IEnumerator blink;
 
 	/// <summary>
 	/// Both are shown at once so the indicator is visible before the first 0.3 s wait ends.
@@ -17,15 +18,16 @@ public class SloMoCamUI : MonoBehaviour {
 	void OnEnable() {
 		bgImg.SetActive(true);
 		textLabel.SetActive(true);
-		StartCoroutine(Blink());
+		blink = Blink();
+		StartCoroutine(blink);
 	}
 
 	/// <summary>
-	/// Deactivating the component stops its coroutines anyway; the objects are hidden here so they
-	/// don't stay lit mid-blink.
+	/// Disabling the component leaves its coroutines running, so the running blink is stopped; the
+	/// objects are hidden here so they don't stay lit mid-blink.
 	/// </summary>
 	void OnDisable() {
-		StopCoroutine(Blink());
+		StopCoroutine(blink);
 		bgImg.SetActive(false);
 		textLabel.SetActive(false);
 	}
