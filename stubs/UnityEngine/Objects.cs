@@ -342,7 +342,7 @@ namespace UnityEngine
             return v;
         }
 
-        static bool Plain(Type t) { return t.IsClass && t.IsSerializable && t != typeof(string) && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t); }
+        static bool Plain(Type t) { return t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t != typeof(string) && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t); }
 
         // What Unity's serializer leaves in a field it creates: never null for strings, arrays, lists and serializable classes.
         internal static object Empty(Type t)

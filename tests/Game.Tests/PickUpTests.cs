@@ -41,7 +41,7 @@ public class PickUpTests
         Assert.True(GameObject.Find("BombBlast") != null || GameObject.Find("Bomb") == null);
         Assert.True(slipped > 1.98f, slipped + " " + Player.transform.position);
         Assert.True(restored);
-        Assert.Empty(new[] { "Coin", "Repair", "Boost", "Bomb" }.Where(n => GameObject.Find(n) != null));
+        Assert.All(new[] { "Coin", "Repair", "Boost", "Bomb" }, n => Assert.Null(GameObject.Find(n)));
     }
 
     [Fact]
