@@ -48,6 +48,22 @@ public class ArenaTests
         Play.Run(0.1f);
         Arena.UpdateScore(10);
         Assert.Equal("Total Damage: $" + score, Arena.scoreLabel.text);
+        PicaVoxel.Exploder exploder = Arena.allAiTransforms[0].FindChild("Exploder").GetComponent<PicaVoxel.Exploder>();
+        Assert.Equal(special == "Yes" ? 0.6f : 0.8f, exploder.ExplosionRadius);
+        Assert.Equal(special == "Yes", exploder.ExplodeTarget == PicaVoxel.Exploder.ExplodeTargets.SelfOnly);
+    }
+
+    [Fact]
+    public void SuperBounceModePushesTheHitBody()
+    {
+        Play.Scene(2, "_superBounceMode", "1");
+        Play.Run(5.1f);
+        Transform opponent = Arena.activeAiTransforms[0];
+        Rigidbody body = opponent.GetComponent<Rigidbody>();
+        body.velocity = Vector3.zero;
+        Collision hit = new Collision { collider = opponent.FindChild("Chasis").GetComponent<Collider>(), contacts = new[] { new ContactPoint { point = opponent.position } } };
+        GameObject.Find("PlayerCar").SendMessage("OnCollisionEnter", hit, SendMessageOptions.DontRequireReceiver);
+        Assert.True(body.velocity.magnitude > 1f);
     }
 
     [Fact]
