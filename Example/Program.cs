@@ -35,7 +35,7 @@ public static class Program
             return 2;
         }
         float seconds = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : 30f;
-        List<string[]> script = args.Length > 2 ? File.ReadAllLines(args[2]).Select(l => l.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)).Where(l => l.Length > 1).ToList() : new List<string[]>();
+        List<string[]> script = args.Length > 2 ? File.ReadAllLines(args[2]).Select(l => l.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)).Where(l => l.Length > 1 && !l[0].StartsWith("#")).ToList() : new List<string[]>();
         Engine.Reset();
         RegisterScenes();
         Play(scene, seconds, script);
