@@ -59,7 +59,6 @@ namespace UnityEngine
         public bool loop, playOnAwake = true, isPlaying;
         public float volume = 1f, spatialBlend;
         public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
         public void PlayOneShot(AudioClip clip) { isPlaying = true; }
     }
 
@@ -73,14 +72,12 @@ namespace UnityEngine
         public string playing;
         public System.Collections.Generic.Dictionary<string, bool> bools = new System.Collections.Generic.Dictionary<string, bool>();
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
         public void PlayInFixedTime(string stateName) { playing = stateName; }
     }
 
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public static Camera main { get { GameObject g = GameObject.FindGameObjectWithTag("MainCamera"); return g != null ? g.GetComponent<Camera>() : null; } }
         // A perspective ray through the screen point: the vertical field of view spans the screen height.
         public Ray ScreenPointToRay(Vector3 position)
         {
@@ -93,7 +90,7 @@ namespace UnityEngine
 
     public class Sprite : Object { public Sprite(string name) { this.name = name; } }
 
-    public class Material : Object { public Color color = Color.white; }
+    public class Material : Object { }
 
     public class Renderer : Component
     {

@@ -42,7 +42,7 @@ namespace UnityEngine
         {
             foreach (GameObject g in all.ToArray()) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
             all.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); errors.Clear();
-            Input.axes.Clear(); Input.held.Clear(); Input.down.Clear(); Input.mouse = Input.mouseDown = Input.mouseUp = false;
+            Input.axes.Clear(); Input.down.Clear(); Input.mouse = Input.mouseDown = false;
             Time.timeScale = 1f; Time.time = 0f; clock = 0f; levelLoadTime = 0f; fixedAccumulator = 0f;
             AudioListener.volume = 1f;
             activeScene = -1; pendingScene = -1;
@@ -54,8 +54,6 @@ namespace UnityEngine
             g.isPrefab = true;
             return g;
         }
-
-        public static void RegisterResource(string path, Object asset) { Resources.assets[path] = asset; }
 
         public static void LoadScene(int buildIndex)
         {
@@ -72,13 +70,12 @@ namespace UnityEngine
         }
 
         // Host input: set before a frame.
-        public static void PressKey(KeyCode key) { Input.down.Add(key); Input.held.Add(key); }
+        public static void PressKey(KeyCode key) { Input.down.Add(key); }
         public static void SetAxis(string name, float value) { Input.axes[name] = value; }
         public static void SetMouse(bool pressed, Vector3 position)
         {
             Input.mousePosition = position;
             if (pressed && !Input.mouse) Input.mouseDown = true;
-            if (!pressed && Input.mouse) Input.mouseUp = true;
             Input.mouse = pressed;
         }
 
@@ -116,7 +113,7 @@ namespace UnityEngine
                 destroyQueue.Remove(d);
                 d.Value.DestroyNow();
             }
-            Input.down.Clear(); Input.held.Clear(); Input.mouseDown = Input.mouseUp = false;
+            Input.down.Clear(); Input.mouseDown = false;
             if (pendingScene >= 0) { int s = pendingScene; pendingScene = -1; LoadScene(s); }
         }
 

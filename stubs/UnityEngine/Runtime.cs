@@ -13,23 +13,20 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float fixedDeltaTime { get { return 0.02f; } }
         public static float timeSinceLevelLoad { get { return time - Engine.levelLoadTime; } }
-        public static float realtimeSinceStartup { get { return Engine.clock; } }
     }
 
     public enum KeyCode { None = 0, Escape = 27, Space = 32, Return = 13 }
 
     public static class Input
     {
-        internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        internal static bool mouse, mouseDown, mouseUp;
+        internal static bool mouse, mouseDown;
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
         public static bool GetMouseButton(int button) { return button == 0 && mouse; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
     }
 
     public static class Screen
@@ -42,8 +39,6 @@ namespace UnityEngine
         static readonly Dictionary<string, object> store = new Dictionary<string, object>();
         public static bool HasKey(string key) { return store.ContainsKey(key); }
         public static void DeleteAll() { store.Clear(); }
-        public static void DeleteKey(string key) { store.Remove(key); }
-        public static void Save() { }
         public static void SetInt(string key, int value) { store[key] = value; }
         public static void SetFloat(string key, float value) { store[key] = value; }
         public static void SetString(string key, string value) { store[key] = value; }
@@ -58,7 +53,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Engine.Print(Convert.ToString(message, CultureInfo.InvariantCulture)); }
-        public static void LogWarning(object message) { Engine.Print("Warning: " + message); }
         public static void LogError(object message) { Engine.errors.Add(Convert.ToString(message)); Engine.Print("Error: " + message); }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
     }
