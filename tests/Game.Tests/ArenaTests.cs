@@ -5,37 +5,36 @@ using Xunit;
 
 public class ArenaTests
 {
-    static VoxelArenaManager Arena { get { return Play.Find<VoxelArenaManager>("SimulatorManager"); } }
 
     [Fact]
     public void OpponentSpawnsCrashesIsCrushedAndIsRecycled()
     {
         Play.Scene(2, "isSpecial", "No");
         Play.Run(5.1f);
-        Assert.Single(Arena.activeAiTransforms);
-        Assert.Equal("Opponent ready!", Arena.greenTextLabel.GetComponent<Text>().text);
+        Assert.Single(Play.Arena.activeAiTransforms);
+        Assert.Equal("Opponent ready!", Play.Arena.greenTextLabel.GetComponent<Text>().text);
         VoxelDamageManager player = Play.Find<VoxelDamageManager>("PlayerCar");
 
         VoxelDamageManager wreck = null;
         for (int i = 0; i < 60 && wreck == null; i++)
         {
             Play.Run(0.5f);
-            wreck = Arena.allAiTransforms.Select(t => t.GetComponent<VoxelDamageManager>()).FirstOrDefault(v => v.isDead);
+            wreck = Play.Arena.allAiTransforms.Select(t => t.GetComponent<VoxelDamageManager>()).FirstOrDefault(v => v.isDead);
         }
         Assert.NotNull(wreck);
         Assert.True(player.destroyedChunks > 0);
-        Assert.True(Arena.totalDamage > 0);
-        Assert.Equal("Opponents crushed: 1", Arena.oppCounterLabel.text);
-        Assert.Equal("Opponent crushed!", Arena.redTextLabel.GetComponent<Text>().text);
+        Assert.True(Play.Arena.totalDamage > 0);
+        Assert.Equal("Opponents crushed: 1", Play.Arena.oppCounterLabel.text);
+        Assert.Equal("Opponent crushed!", Play.Arena.redTextLabel.GetComponent<Text>().text);
         Play.Run(1.3f);
-        Assert.Equal("Time Added!", Arena.greenTextLabel.GetComponent<Text>().text);
+        Assert.Equal("Time Added!", Play.Arena.greenTextLabel.GetComponent<Text>().text);
 
         Play.Run(15.5f);
         Assert.False(wreck.isDead);
         Assert.False(wreck.isActive);
         Assert.Equal(0, wreck.destroyedChunks);
         Assert.Equal(8000, wreck.voxelVolume.GetCurrentFrame().CountVoxels());
-        Assert.True((Arena.inactivePosition.position - wreck.transform.position).magnitude < 5f);
+        Assert.True((Play.Arena.inactivePosition.position - wreck.transform.position).magnitude < 5f);
         Assert.Empty(Engine.errors);
     }
 
@@ -46,9 +45,9 @@ public class ArenaTests
     {
         Play.Scene(2, "isSpecial", special);
         Play.Run(0.1f);
-        Arena.UpdateScore(10);
-        Assert.Equal("Total Damage: $" + score, Arena.scoreLabel.text);
-        PicaVoxel.Exploder exploder = Arena.allAiTransforms[0].FindChild("Exploder").GetComponent<PicaVoxel.Exploder>();
+        Play.Arena.UpdateScore(10);
+        Assert.Equal("Total Damage: $" + score, Play.Arena.scoreLabel.text);
+        PicaVoxel.Exploder exploder = Play.Arena.allAiTransforms[0].FindChild("Exploder").GetComponent<PicaVoxel.Exploder>();
         Assert.Equal(special == "Yes" ? 0.6f : 0.8f, exploder.ExplosionRadius);
         Assert.Equal(special == "Yes", exploder.ExplodeTarget == PicaVoxel.Exploder.ExplodeTargets.SelfOnly);
     }
@@ -58,7 +57,7 @@ public class ArenaTests
     {
         Play.Scene(2, "_superBounceMode", "1");
         Play.Run(5.1f);
-        Transform opponent = Arena.activeAiTransforms[0];
+        Transform opponent = Play.Arena.activeAiTransforms[0];
         Rigidbody body = opponent.GetComponent<Rigidbody>();
         body.velocity = Vector3.zero;
         Collision hit = new Collision { collider = opponent.FindChild("Chasis").GetComponent<Collider>(), contacts = new[] { new ContactPoint { point = opponent.position } } };
@@ -71,12 +70,12 @@ public class ArenaTests
     {
         Play.Scene(2, "_spawnDelayCar", "2", "_maxOpponentsCar", "3");
         Play.Run(9.1f);
-        Assert.Equal(3, Arena.activeAiTransforms.Length);
-        Assert.Equal(2, Arena.allSpanPositions.Count);
+        Assert.Equal(3, Play.Arena.activeAiTransforms.Length);
+        Assert.Equal(2, Play.Arena.allSpanPositions.Count);
         Play.Run(4f);
-        Assert.Equal(3, Arena.currentOpponentCount);
+        Assert.Equal(3, Play.Arena.currentOpponentCount);
         Play.Run(4f);
-        Assert.Equal(Arena.spawnPositions.OrderBy(t => t.name), Arena.allSpanPositions.OrderBy(t => t.name));
+        Assert.Equal(Play.Arena.spawnPositions.OrderBy(t => t.name), Play.Arena.allSpanPositions.OrderBy(t => t.name));
     }
 
     [Fact]
@@ -84,7 +83,7 @@ public class ArenaTests
     {
         Play.Scene(2);
         Play.Run(0.1f);
-        Assert.Equal(new[] { "LaserCar(Clone)", "OpponentCar(Clone)" }, Arena.allAiTransforms.Select(t => t.name).Distinct().OrderBy(n => n));
+        Assert.Equal(new[] { "LaserCar(Clone)", "OpponentCar(Clone)" }, Play.Arena.allAiTransforms.Select(t => t.name).Distinct().OrderBy(n => n));
     }
 
     [Fact]
@@ -95,7 +94,7 @@ public class ArenaTests
         VoxelDamageManager player = Play.Find<VoxelDamageManager>("PlayerCar");
         Assert.Equal(6013, player.totalHP);
         player.UpdateChunks(player.totalHP, player.voxelVolume.gameObject);
-        Assert.Equal("Player crushed!", Arena.redTextLabel.GetComponent<Text>().text);
+        Assert.Equal("Player crushed!", Play.Arena.redTextLabel.GetComponent<Text>().text);
         Play.Run(3.1f);
         Assert.True(Play.Logged("Ad: banner shown"));
         Assert.True(MenuHandlerGameplay.Instance.gameoverCanvas.activeSelf);

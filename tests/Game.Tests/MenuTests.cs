@@ -7,7 +7,7 @@ using Xunit;
 public class MenuTests
 {
     static MenuHandlerGameplay Menu { get { return MenuHandlerGameplay.Instance; } }
-    static AudioSource Boost { get { return GameObject.Find("PlayerCar").GetComponent<AudioSource>(); } }
+    static AudioSource EngineSound { get { return GameObject.Find("PlayerCar").GetComponent<AudioSource>(); } }
 
     [Fact]
     public void PauseResumeQuitAndRestart()
@@ -16,7 +16,7 @@ public class MenuTests
         Play.Run(2f);
         Program.Click("Menu", "MenuHandlerGameplay.PauseGame", null);
         Assert.Equal(0.0001f, Time.timeScale);
-        Assert.False(Boost.enabled);
+        Assert.False(EngineSound.enabled);
         Assert.True(GameObject.Find("Music").GetComponent<AudioSource>().enabled);
         Assert.True(Menu.optionsMenu.activeSelf);
         Assert.True(TimeManager.I.isGamePaused);
@@ -25,7 +25,7 @@ public class MenuTests
         Play.Run(1f);
         Program.Click("Menu", "MenuHandlerGameplay.PauseGame", null);
         Assert.Equal(1f, Time.timeScale);
-        Assert.True(Boost.enabled);
+        Assert.True(EngineSound.enabled);
         Assert.True(Menu.gameplayCanvas.activeSelf);
         Assert.False(Menu.optionsMenu.activeSelf);
         Assert.False(TimeManager.I.isGamePaused);
@@ -86,10 +86,10 @@ public class MenuTests
         Menu.OptionsMenu();
         Assert.True(Menu.optionsMenu.activeSelf);
         Assert.Equal(1f, Time.timeScale);
-        Assert.False(Boost.enabled);
+        Assert.False(EngineSound.enabled);
         Menu.OptionsMenu();
         Assert.False(Menu.optionsMenu.activeSelf);
-        Assert.True(Boost.enabled);
+        Assert.True(EngineSound.enabled);
     }
 
     [Fact]

@@ -6,7 +6,6 @@ using Xunit;
 
 public class PickUpTests
 {
-    static VoxelArenaManager Arena { get { return Play.Find<VoxelArenaManager>("SimulatorManager"); } }
     static GameObject Player { get { return GameObject.Find("PlayerCar"); } }
 
     static void Enter(GameObject trigger, string colliderName)
@@ -28,7 +27,7 @@ public class PickUpTests
         for (int i = 0; i < 400; i++)
         {
             Engine.Frame(0.02f);
-            shown.Add(Arena.greenTextLabel.GetComponent<Text>().text);
+            shown.Add(Play.Arena.greenTextLabel.GetComponent<Text>().text);
             if (Player.GetComponentInChildren<WheelCollider>().sidewaysFriction.stiffness == 0.25f) slipped += 0.02f;
             else restored |= slipped > 0f;
             if (GameObject.Find("Boost") == null && boostAfter == 0f) boostAfter = Player.GetComponent<PlayerHandler>().currentBoost;
@@ -64,9 +63,9 @@ public class PickUpTests
         Play.Run(0.6f);
         VoxelDamageManager damage = Player.GetComponent<VoxelDamageManager>();
         damage.destroyedChunks = 2500;
-        Arena.UpdatePlayerHealth();
+        Play.Arena.UpdatePlayerHealth();
         Assert.Equal(500, damage.destroyedChunks);
-        Arena.UpdatePlayerHealth();
+        Play.Arena.UpdatePlayerHealth();
         Assert.Equal(0, damage.destroyedChunks);
     }
 
@@ -76,7 +75,7 @@ public class PickUpTests
         Play.Scene(2, "_spawnDelayCar", "1");
         Play.Run(5.1f);
         GameObject oil = GameObject.Find("Oil");
-        Transform opponent = Arena.activeAiTransforms[0];
+        Transform opponent = Play.Arena.activeAiTransforms[0];
         WheelCollider[] theirs = opponent.GetComponentsInChildren<WheelCollider>();
         foreach (WheelCollider w in theirs) w.sidewaysFriction = new WheelFrictionCurve { stiffness = 2f };
         Enter(oil, "Chasis");
@@ -95,7 +94,7 @@ public class PickUpTests
     {
         Play.Scene(3);
         Play.Run(5.1f);
-        VoxelDamageManager tank = Play.Find<VoxelArenaManager>("SimulatorManager").activeAiTransforms[0].GetComponent<VoxelDamageManager>();
+        VoxelDamageManager tank = Play.Arena.activeAiTransforms[0].GetComponent<VoxelDamageManager>();
         tank.UpdateChunks(tank.totalHP, tank.voxelVolume.gameObject);
         Play.Run(16.45f);
         VoxelDamageManager player = GameObject.Find("PlayerTank").GetComponent<VoxelDamageManager>();

@@ -26,5 +26,7 @@ public static class Play
 
     public static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 
+    public static VoxelArenaManager Arena { get { return Find<VoxelArenaManager>("SimulatorManager"); } }
+
     public static bool Logged(string text) { return Log.Any(l => l.Contains(text)); }
 }

@@ -5,7 +5,6 @@ using Xunit;
 
 public class TankTests
 {
-    static VoxelArenaManager Arena { get { return Play.Find<VoxelArenaManager>("SimulatorManager"); } }
     static Vector3 PlayerPosition { get { return GameObject.Find("PlayerTank").transform.position; } }
 
     static int Shells() { return Object.FindObjectsOfType<Rigidbody>().Count(r => r.name.StartsWith("TankShell")); }
@@ -24,11 +23,11 @@ public class TankTests
     {
         Play.Scene(3);
         Play.Run(5.1f);
-        Transform tank = Arena.activeAiTransforms[0];
+        Transform tank = Play.Arena.activeAiTransforms[0];
         Assert.Equal(tank, TankArenaManager.Instance.activeAiTransforms[0]);
         Play.Run(12f);
-        Assert.Equal(Arena.activeAiTransforms, TankArenaManager.Instance.activeAiTransforms);
-        Assert.Contains(Arena.allAiTransforms, t => t.GetComponent<VoxelDamageManager>().isDead);
+        Assert.Equal(Play.Arena.activeAiTransforms, TankArenaManager.Instance.activeAiTransforms);
+        Assert.Contains(Play.Arena.allAiTransforms, t => t.GetComponent<VoxelDamageManager>().isDead);
         Assert.NotEqual("Score: 0", TankArenaManager.Instance.scoreLabel.text);
 
         MenuHandlerGameplay.Instance.PauseGame();

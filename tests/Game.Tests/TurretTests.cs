@@ -5,7 +5,6 @@ using Xunit;
 
 public class TurretTests
 {
-    static VoxelArenaManager Arena { get { return Play.Find<VoxelArenaManager>("SimulatorManager"); } }
     static Turret_CS PlayerTurret { get { return GameObject.Find("PlayerCar").transform.FindChild("TurretMount").GetComponent<Turret_CS>(); } }
 
     static int Count(string name) { return Object.FindObjectsOfType<Rigidbody>().Count(r => r.name == name); }
@@ -25,7 +24,7 @@ public class TurretTests
     {
         Play.Scene(2, "isSpecial", "No");
         Play.Run(7.2f);
-        Transform opponent = Arena.activeAiTransforms[0];
+        Transform opponent = Play.Arena.activeAiTransforms[0];
         Turret_CS enemy = opponent.GetComponentInChildren<Turret_CS>();
         Assert.Equal(opponent.FindChild("COM"), PlayerTurret.target);
         Assert.Equal(GameObject.Find("PlayerCar").transform.FindChild("CoM"), enemy.target);
@@ -48,7 +47,7 @@ public class TurretTests
         Play.Scene(2, "_spawnDelayCar", "1", "_maxOpponentsCar", "2");
         Play.Run(6.1f);
         PlayerTurret.layerMask = 0;
-        Transform near = Arena.activeAiTransforms[0], far = Arena.activeAiTransforms[1];
+        Transform near = Play.Arena.activeAiTransforms[0], far = Play.Arena.activeAiTransforms[1];
         Park(near, 10f).isDead = true;
         VoxelDamageManager farDamage = Park(far, 20f);
         Play.Run(2f);
@@ -64,7 +63,7 @@ public class TurretTests
     {
         Play.Scene(2);
         Play.Run(5.1f);
-        Park(Arena.activeAiTransforms[0], 12f);
+        Park(Play.Arena.activeAiTransforms[0], 12f);
         List<float> shots = new List<float>();
         HashSet<Rigidbody> seen = new HashSet<Rigidbody>();
         for (int i = 0; i < 400; i++)
@@ -84,7 +83,7 @@ public class TurretTests
         Play.Scene(2, "_spawnDelayCar", "1");
         Play.Run(6.1f);
         PlayerTurret.layerMask = 0;
-        Transform first = Arena.activeAiTransforms[0], second = Arena.activeAiTransforms[1];
+        Transform first = Play.Arena.activeAiTransforms[0], second = Play.Arena.activeAiTransforms[1];
         Park(first, 10f);
         Park(second, 30f);
         Play.Run(2f);
