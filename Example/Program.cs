@@ -46,8 +46,9 @@ public static class Program
     /// Loads the scene and runs it, doing each input line at its time; prefs at time 0 come first.
     public static void Play(int scene, float seconds, List<string[]> script)
     {
-        foreach (string[] line in script.Where(l => Time(l) == 0f && l[1] == "prefs")) Do(line);
-        script = script.Where(l => !(Time(l) == 0f && l[1] == "prefs")).OrderBy(Time).ToList();
+        Func<string[], bool> beforeLoad = l => Time(l) == 0f && l[1] == "prefs";
+        foreach (string[] line in script.Where(beforeLoad)) Do(line);
+        script = script.Where(l => !beforeLoad(l)).OrderBy(Time).ToList();
         Engine.LoadScene(scene);
         int next = 0;
         while (Engine.clock < seconds - 1e-4f)
