@@ -16,7 +16,7 @@ public static class ArenaScene
         GameObject shell = Shell("Shell", 0.2f);
         GameObject bullet = Shell("Bullet", 0.1f);
         Vector3 start = new Vector3(0f, 0.51f, 0f);
-        GameScenes.Simulator(VoxelArenaManager.Type.Car, hud, GameScenes.HealthPickUp(), new Vector3(150f, 0.51f, 150f),
+        GameScenes.Simulator(VoxelArenaManager.Type.Car, hud, GameScenes.HealthPickUp(), new Vector3(250f, 0.51f, 250f),
             new Vector3(25f, 0.51f, 0f), new Vector3(-25f, 0.51f, 0f), new Vector3(25f, 0.51f, 30f), new Vector3(-25f, 0.51f, 30f), new Vector3(0f, 0.51f, -30f));
         Obj("Spawner", null, start.x, start.y, start.z).AddComponent<SceneVehicleSpawner>();
         GameObject player = GameScenes.PlayerCar("PlayerCar", gm, start, shell);

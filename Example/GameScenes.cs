@@ -74,6 +74,7 @@ public static class GameScenes
         vam.spawnPositionsParent = Obj("SpawnPoints").transform;
         for (int i = 0; i < spawnPoints.Length; i++)
             Obj("SpawnPoint " + i, vam.spawnPositionsParent, spawnPoints[i].x, spawnPoints[i].y, spawnPoints[i].z);
+        // Pooled opponents are parked here, off the floor (the walkable ground), where their agents stay.
         vam.inactivePosition = Obj("InactivePosition", null, inactive.x, inactive.y, inactive.z).transform;
         vam.oppCounterLabel = Label(hud, "OpponentCounter");
         vam.dmgCounterLabel = Label(hud, "DamageCounter");

@@ -19,7 +19,7 @@ public static class TanksScene
         Transform hud = menu.gameplayCanvas.transform;
         GameObject shell = Shell("Shell", 0.2f);
         Vector3 start = new Vector3(0f, 0.51f, 0f);
-        GameScenes.Simulator(VoxelArenaManager.Type.Tank, hud, GameScenes.HealthPickUp(), new Vector3(0f, 0.51f, -12f),
+        GameScenes.Simulator(VoxelArenaManager.Type.Tank, hud, GameScenes.HealthPickUp(), new Vector3(0f, 0.51f, -250f),
             new Vector3(20f, 0.51f, 20f), new Vector3(-20f, 0.51f, 20f), new Vector3(20f, 0.51f, -20f), new Vector3(-20f, 0.51f, -20f), new Vector3(0f, 0.51f, 30f));
         TankArenaManager tam = Obj("TankArenaManager").AddComponent<TankArenaManager>();
         tam.redTextLabel = Inactive(Label(hud, "TankRedLabel").gameObject);

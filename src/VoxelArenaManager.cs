@@ -300,6 +300,13 @@ public class VoxelArenaManager : MonoBehaviour {
 		v.fireParticle.SetActive(false);
 		v.smokeParticle.SetActive(false);
 		v.hpCanvas.SetActive(true); //reactiva ruedas y barra de vida
+		// The health drops where the opponent was destroyed, before the wreck is parked.
+		if((bool)destructionGO.GetComponent<TankAI.TankAITH>()) {
+			gameObject.GetComponent<PowerUpManagerVoxel>().DropHealth(destructionGO.GetComponent<TankAI.TankAITH>().centerOfMass);
+		}
+		if((bool)destructionGO.GetComponent<SAICSmartAICar>()) {
+			gameObject.GetComponent<PowerUpManagerVoxel>().DropHealth(destructionGO.transform);
+		}
         destructionGO.transform.position = inactivePosition.position;
         destructionGO.transform.rotation = inactivePosition.rotation;
 		v.isDead = false;
@@ -313,12 +320,7 @@ public class VoxelArenaManager : MonoBehaviour {
 			}
 		}
 
-		if((bool)destructionGO.GetComponent<TankAI.TankAITH>()) {
-			gameObject.GetComponent<PowerUpManagerVoxel>().DropHealth(destructionGO.GetComponent<TankAI.TankAITH>().centerOfMass);
-		}
-
 		if((bool)destructionGO.GetComponent<SAICSmartAICar>()) {
-			gameObject.GetComponent<PowerUpManagerVoxel>().DropHealth(destructionGO.transform);
 			destructionGO.GetComponent<SAICSmartAICar>().navigator.Resume();
 			destructionGO.GetComponent<SAICSmartAICar>().enabled = true;
 		}

@@ -3,7 +3,9 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    // Walks its object straight toward the destination at speed on the flat ground.
+    // Walks its object straight toward the destination at speed, only while it stands over the walkable
+    // ground: the solid colliders without a rigidbody that the vehicles stand on. Off it, as on a spot off
+    // the NavMesh, it does not move.
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f, angularSpeed = 120f, stoppingDistance;
@@ -19,10 +21,13 @@ namespace UnityEngine
 
         internal static void StepAll(float dt)
         {
+            Bounds[] ground = Physics.Live().Where(c => !c.isTrigger && c.attachedRigidbody == null).Select(c => c.bounds).ToArray();
             foreach (NavMeshAgent a in Object.FindObjectsOfType<NavMeshAgent>())
             {
                 a.lastMove = Vector3.zero;
                 if (!a.enabled || a.stopped || !a.hasPath || dt <= 0f) continue;
+                Vector3 p = a.transform.position;
+                if (!ground.Any(b => p.x >= b.min.x && p.x <= b.max.x && p.z >= b.min.z && p.z <= b.max.z && b.max.y <= p.y + 0.1f)) continue;
                 Vector3 d = a.target - a.transform.position;
                 d.y = 0f;
                 float step = Mathf.Min(a.speed * dt, Mathf.Max(0f, d.magnitude - a.stoppingDistance));

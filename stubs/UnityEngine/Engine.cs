@@ -97,11 +97,12 @@ namespace UnityEngine
             {
                 fixedAccumulator -= 0.02f;
                 Time.deltaTime = 0.02f;
+                StartNew();
                 foreach (MonoBehaviour s in LiveScripts()) if (s.started) Call(s, "FixedUpdate");
                 Physics.Step(0.02f);
             }
             Time.deltaTime = scaled;
-            foreach (MonoBehaviour s in LiveScripts()) if (!s.started && s.isActiveAndEnabled) { s.started = true; Call(s, "Start"); }
+            StartNew();
             foreach (MonoBehaviour s in LiveScripts()) if (s.started) Call(s, "Update");
             RunInvokes();
             foreach (Coroutine c in coroutines.ToArray()) if (!c.done && c.frame < frame && Time.time >= c.resumeAt - 1e-5f && (c.waitFor == null || c.waitFor.done)) Step(c);
@@ -115,6 +116,12 @@ namespace UnityEngine
             }
             Input.down.Clear(); Input.mouseDown = false;
             if (pendingScene >= 0) { int s = pendingScene; pendingScene = -1; LoadScene(s); }
+        }
+
+        // New scripts start before the next fixed step or Update, whichever comes first, as in Unity.
+        static void StartNew()
+        {
+            foreach (MonoBehaviour s in LiveScripts()) if (!s.started && s.isActiveAndEnabled) { s.started = true; Call(s, "Start"); }
         }
 
         static void RunInvokes()

@@ -150,7 +150,7 @@ namespace UnityEngine
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         static HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
 
-        static List<Collider> Live()
+        internal static List<Collider> Live()
         {
             List<Collider> list = new List<Collider>();
             foreach (GameObject g in Engine.SceneObjects())
@@ -162,8 +162,10 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>()) rb.Integrate(dt);
             List<Collider> cs = Live();
+            // The bottom of each moving solid collider before the step, for Land.
+            Dictionary<Collider, float> bottoms = cs.Where(c => !c.isTrigger && c.attachedRigidbody != null && !c.attachedRigidbody.isKinematic).ToDictionary(c => c, c => c.bounds.min.y);
+            foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>()) rb.Integrate(dt);
             Rigidbody[] rbs = cs.Select(c => c.attachedRigidbody).ToArray();
             Bounds[] bs = cs.Select(c => c.bounds).ToArray();
             HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
@@ -189,6 +191,24 @@ namespace UnityEngine
                     Notify(b, trigger ? (object)a : new Collision { collider = a, contacts = new[] { new ContactPoint { point = point } } }, message);
                 }
             touching = now;
+            Land(cs, bottoms);
+        }
+
+        // A moving collider that was on or above a solid box without a rigidbody (the floor) before the
+        // step and sank into or through it, however hard it was pushed, comes out on its top.
+        static void Land(List<Collider> cs, Dictionary<Collider, float> bottoms)
+        {
+            Collider[] ground = cs.Where(c => !c.isTrigger && c.attachedRigidbody == null).ToArray();
+            foreach (KeyValuePair<Collider, float> moving in bottoms)
+                foreach (Collider g in ground)
+                {
+                    Bounds b = moving.Key.bounds, top = g.bounds;
+                    if (moving.Value < top.max.y - 0.05f || b.min.y >= top.max.y) continue;
+                    if (b.max.x <= top.min.x || b.min.x >= top.max.x || b.max.z <= top.min.z || b.min.z >= top.max.z) continue;
+                    Rigidbody rb = moving.Key.attachedRigidbody;
+                    rb.transform.position += Vector3.up * (top.max.y - b.min.y);
+                    if (rb.velocity.y < 0f) rb.velocity = new Vector3(rb.velocity.x, 0f, rb.velocity.z);
+                }
         }
 
         static void Notify(Collider c, object arg, string message)

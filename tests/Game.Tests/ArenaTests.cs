@@ -34,7 +34,11 @@ public class ArenaTests
         Assert.False(wreck.isActive);
         Assert.Equal(0, wreck.destroyedChunks);
         Assert.Equal(8000, wreck.voxelVolume.GetCurrentFrame().CountVoxels());
-        Assert.True((Play.Arena.inactivePosition.position - wreck.transform.position).magnitude < 5f);
+        Assert.Equal(Play.Arena.inactivePosition.position, wreck.transform.position);
+        // Parked off the walkable ground, it stays there until a spawn tick sends it out again.
+        Play.Arena.maxOpponents = 0;
+        Play.Run(10f);
+        Assert.Equal(Play.Arena.inactivePosition.position, wreck.transform.position);
         Assert.Empty(Engine.errors);
     }
 

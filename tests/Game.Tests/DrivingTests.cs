@@ -31,7 +31,10 @@ public class DrivingTests
         Assert.True(Player.transform.position.z > 2f);
 
         Engine.SetAxis("Nitro", 0f);
+        float released = Player.GetComponent<Rigidbody>().velocity.magnitude;
         Play.Run(4f);
+        Assert.Equal(0f, vc.throttleInput);
+        Assert.True(Player.GetComponent<Rigidbody>().velocity.magnitude < released / 2f);
         Assert.Equal(2000f, vc.maxDriveForce);
         Assert.Equal(20f, vc.maxSpeedForward);
         Assert.InRange(Handler.currentBoost, 59f, 61f);

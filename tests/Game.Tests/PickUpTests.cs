@@ -90,18 +90,22 @@ public class PickUpTests
     }
 
     [Fact]
-    public void RecycledTankDropsHealthThatRepairsThePlayer()
+    public void RecycledTankDropsHealthWhereItWasCrushed()
     {
         Play.Scene(3);
         Play.Run(5.1f);
         VoxelDamageManager tank = Play.Arena.activeAiTransforms[0].GetComponent<VoxelDamageManager>();
         tank.UpdateChunks(tank.totalHP, tank.voxelVolume.gameObject);
-        Play.Run(16.45f);
-        VoxelDamageManager player = GameObject.Find("PlayerTank").GetComponent<VoxelDamageManager>();
-        player.destroyedChunks = 3000;
+        Vector3 crushedAt = tank.transform.position;
+        Play.Run(16.6f);
+        GameObject health = GameObject.Find("HealthPickUp(Clone)");
+        Assert.True((health.transform.position - crushedAt).magnitude < 0.5f);
+        Assert.Equal(Play.Arena.inactivePosition.position, tank.transform.position);
+        // In the tank arena a chassis that reaches it repairs the player.
+        GameObject player = GameObject.Find("PlayerTank");
+        player.GetComponent<VoxelDamageManager>().destroyedChunks = 3000;
+        player.transform.position = health.transform.position;
         Play.Run(0.1f);
-        // It drops where the recycled tank is parked, whose chassis picks it up for the player.
-        Assert.NotNull(GameObject.Find("HealthPickUp(Clone)"));
-        Assert.Equal(1000, player.destroyedChunks);
+        Assert.Equal(1000, player.GetComponent<VoxelDamageManager>().destroyedChunks);
     }
 }
