@@ -63,9 +63,19 @@ public class TankArenaManager : MonoBehaviour
                 ai.enabled = running;
             }
             NavMeshAgent agent = t.GetComponent<NavMeshAgent>();
-            if (agent != null)
+            VoxelDamageManager vdm = t.GetComponent<VoxelDamageManager>();
+            // A crushed or parked tank keeps its agent as it is, so it stays still until it is
+            // spawned again.
+            if (agent != null && vdm.isActive && !vdm.isDead)
             {
-                if (running) agent.Resume(); else agent.Stop();
+                if (running)
+                {
+                    agent.Resume();
+                }
+                else
+                {
+                    agent.Stop();
+                }
             }
         }
     }

@@ -4,7 +4,8 @@ namespace TankAI
 {
     /// <summary>
     /// Base of the AI personalities: finds enemies, checks sight, aims and fires through TankShooting
-    /// and moves through the NavMeshAgent.
+    /// and moves through the NavMeshAgent. While the tank is dead or not active (crushed or parked), it
+    /// neither turns its turret, fires nor resumes its agent.
     /// </summary>
     public abstract class TankAI : MonoBehaviour
     {
@@ -16,6 +17,7 @@ namespace TankAI
 
         protected TankShooting shooting;
         protected NavMeshAgent agent;
+        VoxelDamageManager damage;
 
         protected abstract void SetName();
         public abstract TankConfig tankConfig { get; }
@@ -26,6 +28,12 @@ namespace TankAI
             shooting = GetComponent<TankShooting>();
             shooting.Reset(tankConfig);
             agent = GetComponent<NavMeshAgent>();
+            damage = GetComponent<VoxelDamageManager>();
+        }
+
+        bool acting
+        {
+            get { return damage.isActive && !damage.isDead; }
         }
 
         /// <summary>
@@ -74,6 +82,10 @@ namespace TankAI
 
         protected void Shoot(Vector3 pos)
         {
+            if (!acting)
+            {
+                return;
+            }
             float angle = shooting.TurretAngle(pos);
             shooting.Turn(angle);
             if (Mathf.Abs(angle) < 5f)
@@ -94,7 +106,10 @@ namespace TankAI
 
         protected void Resume()
         {
-            agent.Resume();
+            if (acting)
+            {
+                agent.Resume();
+            }
         }
 
         protected float remainingDistance

@@ -41,6 +41,30 @@ public class TankTests
     }
 
     [Fact]
+    public void CrushedTanksStayStillAndSilentAcrossAPause()
+    {
+        Play.Scene(3, "_spawnDelayCar", "1");
+        // The pool is drawn at random: this draw spawns a Default, a GreyWolf and a RedFalcon.
+        Random.InitState(4);
+        GameObject.Find("PlayerTank").transform.position = new Vector3(10f, 0.51f, 0f);
+        Play.Run(7.1f);
+        Transform[] tanks = Play.Arena.activeAiTransforms;
+        Assert.Equal(new[] { "Default(Clone)", "GreyWolf(Clone)", "RedFalcon(Clone)" }, tanks.Select(t => t.name).OrderBy(n => n));
+        foreach (VoxelDamageManager v in tanks.Select(t => t.GetComponent<VoxelDamageManager>())) v.UpdateChunks(v.totalHP, v.voxelVolume.gameObject);
+        Vector3[] at = tanks.Select(t => t.position).ToArray();
+        Quaternion[] aim = tanks.Select(t => t.FindChild("TankTurret").rotation).ToArray();
+        Rigidbody[] shells = Object.FindObjectsOfType<Rigidbody>().Where(r => r.name.StartsWith("TankShell")).ToArray();
+        Play.Run(2f);
+        MenuHandlerGameplay.Instance.PauseGame();
+        Play.Run(1f);
+        MenuHandlerGameplay.Instance.PauseGame();
+        Play.Run(5f);
+        Assert.Equal(at, tanks.Select(t => t.position));
+        Assert.Equal(aim, tanks.Select(t => t.FindChild("TankTurret").rotation));
+        Assert.Empty(Object.FindObjectsOfType<Rigidbody>().Where(r => r.name.StartsWith("TankShell")).Except(shells));
+    }
+
+    [Fact]
     public void ShellsLandOnTargetsInReachAndFlyLevelOutOfReach()
     {
         Play.Scene(3);
