@@ -175,6 +175,7 @@ public class VoxelEnemy : MonoBehaviour
 
     public void EnemyDied()
     {
+        if (isDead) return;
 
         isDead = true;
         gameObject.GetComponent<Wander>().enabled = false;

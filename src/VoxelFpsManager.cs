@@ -54,7 +54,8 @@ public class VoxelFpsManager : MonoBehaviour
         deadZombies++;
         deadInWave++;
         player.targetsInfoLabel.text = "Targets: " + deadZombies;
-        if (deadInWave >= enemiesPerWave)
+        // Once the run has ended, no new wave starts.
+        if (deadInWave >= enemiesPerWave && GameManager.I.inGame)
         {
             StartCoroutine(SpawnWave());
         }

@@ -81,6 +81,16 @@ public class ZombieTests
     }
 
     [Fact]
+    public void AHeadBlastPastHalfTheHealthCountsOneTarget()
+    {
+        VoxelEnemy enemy = FirstEnemy();
+        Part(enemy, "Head").UpdateDamage(150);
+        Assert.True(enemy.isDead);
+        Assert.Equal(1, VoxelFpsManager.Instance.deadZombies);
+        Assert.Equal("Targets: 1", Player.targetsInfoLabel.text);
+    }
+
+    [Fact]
     public void EveryWalkAnimationCanBePicked()
     {
         FirstEnemy();
@@ -104,5 +114,10 @@ public class ZombieTests
         Assert.False(MenuHandlerGameplay.Instance.gameoverCanvas.activeSelf);
         VoxelFpsManager.Instance.DamagePlayer(1);
         Assert.True(MenuHandlerGameplay.Instance.gameoverCanvas.activeSelf);
+        // The run is over: a wave all dead brings no next wave.
+        Play.Run(3f);
+        foreach (VoxelEnemy e in Enemies) e.EnemyDied();
+        Play.Run(5f);
+        Assert.Equal("Wave 1", Player.waveInfoLabel.text);
     }
 }
