@@ -128,11 +128,13 @@ public static class GameScenes
         return turret;
     }
 
-    /// <summary>The player's car, with its vehicle camera (GameManager.vcc).</summary>
+    /// <summary>The player's car, with its vehicle camera (GameManager.vcc) and its "Turret"-tagged
+    /// turret that fires shells (PlayerHandler finds it by the tag when a special vehicle is picked).</summary>
     public static GameObject PlayerCar(string name, GameManager gm, Vector3 at, GameObject shell)
     {
         GameObject car = Vehicle(name, "Player", "ThePlayer", true, 6000, at).gameObject;
         Turret_CS turret = Turret(car, true);
+        turret.gameObject.tag = "Turret";
         Box(Obj("Body", car.transform, 0f, 0f, 0f, null, "PlayerBody"), 1.8f, 0.9f, 3.8f);
         VehicleController vc = car.AddComponent<VehicleController>();
         vc.centerOfMass = car.transform.FindChild("CoM");

@@ -27,8 +27,7 @@ public static class TanksScene
         tam.scoreLabel = Label(hud, "TankScore", "Score: 0");
         Obj("LockButton", hud).AddComponent<TankLockTarget>();
         Obj("Spawner", null, start.x, start.y, start.z).AddComponent<SceneVehicleSpawner>();
-        GameObject player = GameScenes.PlayerCar("PlayerTank", gm, start, shell);
-        player.transform.FindChild("TurretMount").gameObject.tag = "Turret";
+        GameScenes.PlayerCar("PlayerTank", gm, start, shell);
 
         Rigidbody[] shells = Enumerable.Range(0, 4).Select(i => Shell("TankShell" + i, 0.2f).GetComponent<Rigidbody>()).ToArray();
         players.opponent = new[] { AiTank<TankAIA>("RedFalcon", shells), AiTank<TankAIDQ>("BlueHeron", shells), AiTank<TankAIDefault>("Default", shells), AiTank<TankAIZun>("GreyWolf", shells) }

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Counts the round's time down while the game runs and is not paused; at zero the round is won.
+/// Counts the round's time down while the game runs and is not paused; at zero the run has failed.
+/// The time is the player's to earn (a crushed opponent adds some) and to lose (a missed checkpoint).
 /// </summary>
 public class TimeManager : ALRORIOSingleton<TimeManager>
 {
@@ -18,7 +19,7 @@ public class TimeManager : ALRORIOSingleton<TimeManager>
         if (timeToComplete <= 0f)
         {
             timeToComplete = 0f;
-            GameManager.I.EndGame("Win");
+            GameManager.I.EndGame("Fail");
         }
     }
 

@@ -109,13 +109,14 @@ public class MenuTests
     }
 
     [Fact]
-    public void RoundEndsOnTheWinCanvasWhenTimeRunsOut()
+    public void RunEndsOnTheGameOverCanvasWhenTimeRunsOut()
     {
         Play.Scene(2);
         Play.Run(0.1f);
         TimeManager.I.timeToComplete = 1f;
         Play.Run(1.1f);
-        Assert.True(Menu.gamewinCanvas.activeSelf);
+        Assert.True(Menu.gameoverCanvas.activeSelf);
+        Assert.False(Menu.gamewinCanvas.activeSelf);
         Assert.False(GameManager.I.inGame);
     }
 
