@@ -8,7 +8,7 @@ namespace UnityEngine
     // the NavMesh, it does not move.
     public class NavMeshAgent : Behaviour
     {
-        public float speed = 3.5f, angularSpeed = 120f, stoppingDistance;
+        public float speed = 3.5f, angularSpeed = 120f;
         bool hasPath, stopped;
         Vector3 target, lastMove;
 
@@ -30,7 +30,7 @@ namespace UnityEngine
                 if (!ground.Any(b => p.x >= b.min.x && p.x <= b.max.x && p.z >= b.min.z && p.z <= b.max.z && b.max.y <= p.y + 0.1f)) continue;
                 Vector3 d = a.target - a.transform.position;
                 d.y = 0f;
-                float step = Mathf.Min(a.speed * dt, Mathf.Max(0f, d.magnitude - a.stoppingDistance));
+                float step = Mathf.Min(a.speed * dt, d.magnitude);
                 if (step <= 1e-5f) continue;
                 a.transform.position += d.normalized * step;
                 a.transform.rotation = Quaternion.RotateTowards(a.transform.rotation, Quaternion.LookRotation(d), a.angularSpeed * dt);
@@ -61,10 +61,10 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop, playOnAwake = true, isPlaying;
+        public bool loop, playOnAwake = true;
         public float volume = 1f, spatialBlend;
-        public void Play() { isPlaying = true; }
-        public void PlayOneShot(AudioClip clip) { isPlaying = true; }
+        public void Play() { }
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     public class AudioListener : Behaviour
@@ -75,8 +75,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public string playing;
-        public System.Collections.Generic.Dictionary<string, bool> bools = new System.Collections.Generic.Dictionary<string, bool>();
-        public void SetBool(string name, bool value) { bools[name] = value; }
+        public void SetBool(string name, bool value) { }
         public void PlayInFixedTime(string stateName) { playing = stateName; }
     }
 

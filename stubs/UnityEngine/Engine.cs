@@ -58,7 +58,7 @@ namespace UnityEngine
         public static void LoadScene(int buildIndex)
         {
             foreach (GameObject g in SceneObjects()) if (g.transform.parent == null) g.DestroyNow();
-            all.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); Resources.assets.Clear();
+            all.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
             activeScene = buildIndex;
             levelLoadTime = Time.time;
             Print("Loading scene " + buildIndex + " (" + SceneName(buildIndex) + ")");
@@ -79,10 +79,10 @@ namespace UnityEngine
             Input.mouse = pressed;
         }
 
-        public static void Run(float seconds, float frameLength = 0.02f)
+        public static void Run(float seconds)
         {
             float end = clock + seconds - 1e-4f;
-            while (clock < end) Frame(frameLength);
+            while (clock < end) Frame(0.02f);
         }
 
         public static void Frame(float dt)
@@ -105,7 +105,7 @@ namespace UnityEngine
             StartNew();
             foreach (MonoBehaviour s in LiveScripts()) if (s.started) Call(s, "Update");
             RunInvokes();
-            foreach (Coroutine c in coroutines.ToArray()) if (!c.done && c.frame < frame && Time.time >= c.resumeAt - 1e-5f && (c.waitFor == null || c.waitFor.done)) Step(c);
+            foreach (Coroutine c in coroutines.ToArray()) if (!c.done && c.frame < frame && Time.time >= c.resumeAt - 1e-5f) Step(c);
             coroutines.RemoveAll(c => c.done);
             NavMeshAgent.StepAll(scaled);
             foreach (MonoBehaviour s in LiveScripts()) if (s.started) Call(s, "LateUpdate");
@@ -175,36 +175,23 @@ namespace UnityEngine
         {
             if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) { c.done = true; return; }
             c.frame = frame;
-            c.waitFor = null;
             c.resumeAt = 0f;
-            while (c.stack.Count > 0)
-            {
-                IEnumerator top = c.stack.Peek();
-                bool more;
-                try { more = top.MoveNext(); }
-                catch (Exception e) { Report(e); c.done = true; return; }
-                if (!more) { c.stack.Pop(); continue; }
-                object y = top.Current;
-                WaitForSeconds w = y as WaitForSeconds;
-                if (w != null) c.resumeAt = Time.time + w.seconds;
-                else if (y is IEnumerator) { c.stack.Push((IEnumerator)y); continue; }
-                else if (y is Coroutine) c.waitFor = (Coroutine)y;
-                return;
-            }
-            c.done = true;
+            bool more;
+            try { more = c.routine.MoveNext(); }
+            catch (Exception e) { Report(e); c.done = true; return; }
+            if (!more) { c.done = true; return; }
+            // The scripts yield a WaitForSeconds or null (a frame).
+            WaitForSeconds w = c.routine.Current as WaitForSeconds;
+            if (w != null) c.resumeAt = Time.time + w.seconds;
         }
 
-        internal static void Send(GameObject g, string name, object arg, bool hasArg, SendMessageOptions options)
+        internal static void Send(GameObject g, string name, object arg, bool hasArg)
         {
-            bool received = false;
             foreach (MonoBehaviour m in g.components.OfType<MonoBehaviour>().Where(m => m.enabled).ToArray())
             {
                 MethodInfo mi = Method(m.GetType(), name);
-                if (mi == null) continue;
-                received = true;
-                Invoke(m, mi, mi.GetParameters().Length == 1 ? new[] { hasArg ? arg : null } : new object[0]);
+                if (mi != null) Invoke(m, mi, mi.GetParameters().Length == 1 ? new[] { hasArg ? arg : null } : new object[0]);
             }
-            if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
         }
 
         internal static void Call(Object target, string name, params object[] args)

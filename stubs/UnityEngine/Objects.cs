@@ -28,7 +28,6 @@ namespace UnityEngine
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name; }
 
-        public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, position, rotation); }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
@@ -60,7 +59,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, null) { }
         public GameObject(string name, params Type[] types)
         {
@@ -133,8 +131,8 @@ namespace UnityEngine
             foreach (Transform c in t.children.ToArray()) Walk(c, action);
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options) { Engine.Send(this, methodName, null, false, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.Send(this, methodName, value, true, options); }
+        public void SendMessage(string methodName, SendMessageOptions options) { Engine.Send(this, methodName, null, false); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.Send(this, methodName, value, true); }
 
         public static GameObject Find(string name)
         {
@@ -163,7 +161,6 @@ namespace UnityEngine
         public override string name { get { return go.name; } set { go.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
@@ -199,10 +196,8 @@ namespace UnityEngine
     public class Coroutine
     {
         internal MonoBehaviour owner;
-        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal IEnumerator routine;
         internal float resumeAt;
-        internal Coroutine waitFor;
         internal bool done;
         internal long frame;
     }
@@ -222,13 +217,11 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             Coroutine c = new Coroutine { owner = this, routine = routine };
-            c.stack.Push(routine);
             Engine.coroutines.Add(c);
             Engine.Step(c);
             return c;
         }
         public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in Engine.coroutines) if (c.owner == this && c.routine == routine) c.done = true; }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         // Only coroutines started by name stop this way; the scripts start theirs from an IEnumerator.
         public void StopCoroutine(string methodName) { }
 

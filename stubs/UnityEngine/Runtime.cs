@@ -15,7 +15,7 @@ namespace UnityEngine
         public static float timeSinceLevelLoad { get { return time - Engine.levelLoadTime; } }
     }
 
-    public enum KeyCode { None = 0, Escape = 27, Space = 32, Return = 13 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input
     {
@@ -59,12 +59,8 @@ namespace UnityEngine
 
     public static class Resources
     {
-        internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
-        public static Object Load(string path, Type systemTypeInstance)
-        {
-            Object o;
-            return assets.TryGetValue(path, out o) && systemTypeInstance.IsInstanceOfType(o) ? o : null;
-        }
+        // The project ships no resources here: nothing is found.
+        public static Object Load(string path, Type systemTypeInstance) { return null; }
     }
 
     public static class Application

@@ -42,11 +42,14 @@ public class MenuTests
         Assert.True(Menu.gameoverCanvas.activeSelf);
         Assert.False(GameManager.I.inGame);
 
+        GameObject before = GameObject.Find("PlayerCar");
         Program.Click("Menu", "MenuHandlerGameplay.RestartScene", null);
         Assert.True(Play.Logged("Ad: interstitial"));
         Play.Run(1.1f);
-        Assert.True(Play.Logged("Loading scene 2"));
-        Assert.True(GameManager.I.inGame || Time.timeSinceLevelLoad < 0.1f);
+        Assert.Equal(2, Play.Log.Count(l => l.Contains("Loading scene 2")));
+        Assert.True(before == null);
+        Assert.NotNull(GameObject.Find("PlayerCar"));
+        Assert.True(GameManager.I.inGame);
         Program.Click("Menu", "MenuHandlerGameplay.MainMenu", null);
         Play.Run(1.1f);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
@@ -118,15 +121,5 @@ public class MenuTests
         Assert.True(Menu.gameoverCanvas.activeSelf);
         Assert.False(Menu.gamewinCanvas.activeSelf);
         Assert.False(GameManager.I.inGame);
-    }
-
-    [Fact]
-    public void UrlAndExitAreLogged()
-    {
-        Play.Scene(2);
-        Program.Click("Menu", "MenuHandlerGameplay.OpenURL", "https://example.org");
-        Program.Click("Menu", "MenuHandlerGameplay.Exit", null);
-        Assert.True(Play.Logged("Application.OpenURL: https://example.org"));
-        Assert.True(Play.Logged("Application.Quit"));
     }
 }

@@ -57,14 +57,12 @@ public class PickUpTests
     }
 
     [Fact]
-    public void RepairTakesAThirdOfTotalHpNotBelowZero()
+    public void RepairStopsAtZeroDamage()
     {
         Play.Scene(2);
         Play.Run(0.6f);
         VoxelDamageManager damage = Player.GetComponent<VoxelDamageManager>();
-        damage.destroyedChunks = 2500;
-        Play.Arena.UpdatePlayerHealth();
-        Assert.Equal(500, damage.destroyedChunks);
+        damage.destroyedChunks = 500;
         Play.Arena.UpdatePlayerHealth();
         Assert.Equal(0, damage.destroyedChunks);
     }

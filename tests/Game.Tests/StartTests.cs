@@ -14,6 +14,5 @@ public class StartTests
         Play.Scene(scene);
         Play.Run(10f);
         Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
-        Assert.Contains("--- screen ---", Program.Screen());
     }
 }

@@ -1,0 +1,4 @@
+using UnityEngine;
+
+/// <summary>Marks the music AudioSource.</summary>
+public class Soundtracks : MonoBehaviour { }
