@@ -21,11 +21,12 @@ namespace UnityEngine
 
         internal static void StepAll(float dt)
         {
-            Bounds[] ground = Physics.Live().Where(c => !c.isTrigger && c.attachedRigidbody == null).Select(c => c.bounds).ToArray();
+            Bounds[] ground = null;
             foreach (NavMeshAgent a in Object.FindObjectsOfType<NavMeshAgent>())
             {
                 a.lastMove = Vector3.zero;
                 if (!a.enabled || a.stopped || !a.hasPath || dt <= 0f) continue;
+                if (ground == null) ground = Physics.Ground(Physics.Live());
                 Vector3 p = a.transform.position;
                 if (!ground.Any(b => p.x >= b.min.x && p.x <= b.max.x && p.z >= b.min.z && p.z <= b.max.z && b.max.y <= p.y + 0.1f)) continue;
                 Vector3 d = a.target - a.transform.position;

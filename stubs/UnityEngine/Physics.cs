@@ -198,17 +198,23 @@ namespace UnityEngine
         // step and sank into or through it, however hard it was pushed, comes out on its top.
         static void Land(List<Collider> cs, Dictionary<Collider, float> bottoms)
         {
-            Collider[] ground = cs.Where(c => !c.isTrigger && c.attachedRigidbody == null).ToArray();
+            Bounds[] ground = Ground(cs);
             foreach (KeyValuePair<Collider, float> moving in bottoms)
-                foreach (Collider g in ground)
+                foreach (Bounds top in ground)
                 {
-                    Bounds b = moving.Key.bounds, top = g.bounds;
+                    Bounds b = moving.Key.bounds;
                     if (moving.Value < top.max.y - 0.05f || b.min.y >= top.max.y) continue;
                     if (b.max.x <= top.min.x || b.min.x >= top.max.x || b.max.z <= top.min.z || b.min.z >= top.max.z) continue;
                     Rigidbody rb = moving.Key.attachedRigidbody;
                     rb.transform.position += Vector3.up * (top.max.y - b.min.y);
                     if (rb.velocity.y < 0f) rb.velocity = new Vector3(rb.velocity.x, 0f, rb.velocity.z);
                 }
+        }
+
+        // The ground: the solid colliders without a rigidbody, which the vehicles stand on.
+        internal static Bounds[] Ground(IEnumerable<Collider> cs)
+        {
+            return cs.Where(c => !c.isTrigger && c.attachedRigidbody == null).Select(c => c.bounds).ToArray();
         }
 
         static void Notify(Collider c, object arg, string message)

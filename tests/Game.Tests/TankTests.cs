@@ -7,7 +7,7 @@ public class TankTests
 {
     static Vector3 PlayerPosition { get { return GameObject.Find("PlayerTank").transform.position; } }
 
-    static int Shells() { return Object.FindObjectsOfType<Rigidbody>().Count(r => r.name.StartsWith("TankShell")); }
+    static Rigidbody[] Shells() { return Object.FindObjectsOfType<Rigidbody>().Where(r => r.name.StartsWith("TankShell")).ToArray(); }
 
     // One tank of a personality, placed before the pool spawns any.
     static GameObject Tank(string name, float x, float z)
@@ -53,7 +53,7 @@ public class TankTests
         foreach (VoxelDamageManager v in tanks.Select(t => t.GetComponent<VoxelDamageManager>())) v.UpdateChunks(v.totalHP, v.voxelVolume.gameObject);
         Vector3[] at = tanks.Select(t => t.position).ToArray();
         Quaternion[] aim = tanks.Select(t => t.FindChild("TankTurret").rotation).ToArray();
-        Rigidbody[] shells = Object.FindObjectsOfType<Rigidbody>().Where(r => r.name.StartsWith("TankShell")).ToArray();
+        Rigidbody[] shells = Shells();
         Play.Run(2f);
         MenuHandlerGameplay.Instance.PauseGame();
         Play.Run(1f);
@@ -61,7 +61,7 @@ public class TankTests
         Play.Run(5f);
         Assert.Equal(at, tanks.Select(t => t.position));
         Assert.Equal(aim, tanks.Select(t => t.FindChild("TankTurret").rotation));
-        Assert.Empty(Object.FindObjectsOfType<Rigidbody>().Where(r => r.name.StartsWith("TankShell")).Except(shells));
+        Assert.Empty(Shells().Except(shells));
     }
 
     [Fact]
@@ -95,16 +95,16 @@ public class TankTests
         Vector3 target = new Vector3(0f, 1f, 0f);
         shooting.Fire(target);
         shooting.Fire(target);
-        Assert.Equal(1, Shells());
+        Assert.Single(Shells());
         Play.Run(0.32f);
         shooting.Fire(target);
-        Assert.Equal(2, Shells());
+        Assert.Equal(2, Shells().Length);
         shooting.roundsLeft = 0;
         Play.Run(0.32f);
         shooting.Fire(target);
         Play.Run(0.32f);
         shooting.Fire(target);
-        Assert.Equal(3, Shells());
+        Assert.Equal(3, Shells().Length);
     }
 
     [Fact]
@@ -115,7 +115,7 @@ public class TankTests
         Play.Run(1f);
         float away = (tank.GetComponent<NavMeshAgent>().destination - PlayerPosition).magnitude;
         Assert.InRange(away, 7.9f, 25.1f);
-        Assert.True(Shells() > 0);
+        Assert.True(Shells().Length > 0);
     }
 
     [Fact]
@@ -126,7 +126,7 @@ public class TankTests
         Play.Run(1f);
         Assert.Equal(PlayerPosition, tank.GetComponent<TankAIDQ>().target);
         Assert.Equal(0f, tank.GetComponent<NavMeshAgent>().remainingDistance);
-        Assert.Equal(0, Shells());
+        Assert.Empty(Shells());
     }
 
     [Fact]
