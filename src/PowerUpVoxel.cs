@@ -50,7 +50,7 @@ public class PowerUpVoxel : MonoBehaviour {
 		}
 		
 		// This branch is still checked after the tank-arena health branch, so a pickup with both
-		// flags can repair and explode on one contact.
+		// flags can repair and explode on one contact; the body-layer branch then grants nothing more.
 		if (col.gameObject.tag == "Chasis" && explode) {
 			hasCollided = true;
 			myCollider.enabled = false;
@@ -73,7 +73,7 @@ public class PowerUpVoxel : MonoBehaviour {
 			gameObject.GetComponent<MeshRenderer>().enabled = false;
 			gameObject.GetComponent<Collider>().enabled = false;
 			StartCoroutine (DestroyObjectDelayed ());
-		} else if (col.gameObject.layer == LayerMask.NameToLayer ("PlayerBody") && !explode) {
+		} else if (!hasCollided && col.gameObject.layer == LayerMask.NameToLayer ("PlayerBody") && !explode) {
 			hasCollided = true;
 			myCollider.enabled = false;
 			gameObject.GetComponent<MeshRenderer> ().enabled = false;

@@ -120,7 +120,7 @@ public class VoxelClickActions : MonoBehaviour {
 	/// Recolours every active voxel sampled along the ray and rebuilds the chunks after each one.
 	/// </summary>
 	public void FindVoxelLine(Vector3 start, Vector3 end) {
-		Ray r = new Ray(start, end);
+		Ray r = new Ray(start, end - start);
 		
 		bool clickExecuted = false;
 		Volume voxelVolumeMain = vem.eoVolume;

@@ -57,8 +57,7 @@ namespace TankAI {
 					while (true) {
 						float angle = (Random.value * 90f) - 45f;
 						float range = Random.Range (8.0F, 25F);
-						dvector = Quaternion.AngleAxis (angle, Vector3.up) * dvector * range;
-						moveTo = predEnemyPos + dvector; 
+						moveTo = predEnemyPos + Quaternion.AngleAxis (angle, Vector3.up) * dvector * range; 
 						if (SetDestination (moveTo)) {
 							return;
 						}

@@ -91,14 +91,14 @@ namespace TankAI
 
 
         /// <summary>
-        /// Every call spends one round; once roundsLeft drops below zero no Reloaded callback is
+        /// Every call spends one round; once roundsLeft reaches zero no Reloaded callback is
         /// scheduled, so m_Reloading stays true and firing stops until Reset.
         /// </summary>
         private void Reload()
         {
             m_Reloading = true;
             roundsLeft -= 1;
-            if (roundsLeft >= 0)
+            if (roundsLeft > 0)
             {
                 // Invoke looks the method up by name, so renaming Reloaded breaks the reload
                 // silently.
@@ -196,28 +196,25 @@ namespace TankAI
             argumentB = Mathf.Sqrt(argumentB);
 
             // Solution (0) or Solution (1)
-            bool highArcSolution = true;
+            bool highArcSolution = false;
             float solAngle = 0f;
 
-            // We always take a high arc solution as this is faster for the turret to rotate to
-            //   - Note: in some cases this may not be favorable as the 'time to target' increases, but
-            //           in terms of player skill your solution time is faster if this is used. 
+            // We always take the low arc solution, the flatter and faster shot; the high arc
+            // reaches the same point only after a much longer flight.
+            // -gR is positive, so both give the elevation above the horizontal.
             if (highArcSolution)
             {
                 // gR is zero when the target is directly above or below the barrel; the division
                 // then yields an infinite argument and Atan returns plus or minus 90 degrees.
-                solAngle = Mathf.Atan((projectileSpeedSqr + argumentB) / gR);
+                solAngle = Mathf.Atan((projectileSpeedSqr + argumentB) / -gR);
             }
             else
             {
-                solAngle = Mathf.Atan((projectileSpeedSqr - argumentB) / gY);
+                solAngle = Mathf.Atan((projectileSpeedSqr - argumentB) / -gR);
             }
 
             // Angle is in radians() so convert to degrees
             solAngle *= Mathf.Rad2Deg;
-            // The 90-degree offset maps the Atan result onto an elevation measured from the
-            // horizontal.
-            solAngle = (90f + solAngle);
             
             return solAngle; //for rotate X in unity Euler angle
 

@@ -52,6 +52,9 @@ public class EditorTests
         Touch(700f, 360f, 0.1f);
         Assert.Equal(8000, Vehicle.CountVoxels());
         Assert.Equal(2, Red);
+        // A line from above the vehicle recolours the column of voxels under it.
+        Play.Find<VoxelClickActions>("EditorTools").FindVoxelLine(new Vector3(0.55f, 3f, 1.55f), new Vector3(0.55f, 0.45f, 1.55f));
+        Assert.Equal(12, Red);
         Assert.Empty(Engine.errors);
     }
 

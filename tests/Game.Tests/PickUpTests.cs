@@ -99,11 +99,12 @@ public class PickUpTests
         GameObject health = GameObject.Find("HealthPickUp(Clone)");
         Assert.True((health.transform.position - crushedAt).magnitude < 0.5f);
         Assert.Equal(Play.Arena.inactivePosition.position, tank.transform.position);
-        // In the tank arena a chassis that reaches it repairs the player.
+        // In the tank arena a chassis that reaches it repairs the player, once even when it is on the body layer.
         GameObject player = GameObject.Find("PlayerTank");
-        player.GetComponent<VoxelDamageManager>().destroyedChunks = 3000;
+        player.transform.FindChild("Chasis").gameObject.layer = LayerMask.NameToLayer("PlayerBody");
+        player.GetComponent<VoxelDamageManager>().destroyedChunks = 5000;
         player.transform.position = health.transform.position;
         Play.Run(0.1f);
-        Assert.Equal(1000, player.GetComponent<VoxelDamageManager>().destroyedChunks);
+        Assert.Equal(3000, player.GetComponent<VoxelDamageManager>().destroyedChunks);
     }
 }

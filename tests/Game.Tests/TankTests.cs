@@ -84,6 +84,13 @@ public class TankTests
         Rigidbody level = Object.FindObjectsOfType<Rigidbody>().Last(r => r.name == "TankShell1(Clone)");
         Assert.Equal(0f, level.velocity.y, 2);
         Assert.Equal(24f, level.velocity.z, 2);
+
+        // A target up a hill: the shell passes through it.
+        Play.Run(0.5f);
+        shooting.Fire(fire.position + new Vector3(0f, 3f, 20f));
+        Rigidbody up = Object.FindObjectsOfType<Rigidbody>().Last(r => r.name == "TankShell1(Clone)");
+        float time = 20f / up.velocity.z;
+        Assert.Equal(3f, up.velocity.y * time + 0.5f * Physics.gravity.y * time * time, 1);
     }
 
     [Fact]
