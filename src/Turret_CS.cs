@@ -64,6 +64,7 @@ public class Turret_CS : MonoBehaviour
     private VoxelDamageManager vdm;
     public float timer;
     public bool isCooling;
+    bool isFiring;
     public bool finishedCooling;
 
     private PlayerHandler ph;
@@ -330,7 +331,7 @@ public class Turret_CS : MonoBehaviour
                         {
                             if (!vdm.isDead && vdm.isActive)
                             {
-                                if (!isCooling)
+                                if (!isCooling && !isFiring)
                                 {
                                     if (!isLaser)
                                     {
@@ -362,8 +363,7 @@ public class Turret_CS : MonoBehaviour
                                 }
                                 else
                                 {
-                                    //Cooling Down.. Reset Timer...
-                                    timer += Time.deltaTime;
+                                    //Cooling Down.. The timer itself advances once per frame above.
                                     if (timer >= timerLimit)
                                     {
                                         timer = 0f;
@@ -389,10 +389,6 @@ public class Turret_CS : MonoBehaviour
                     isCooling = false;
                 }
 
-                // The gun snaps straight to its cached rest rotation, which makes the next
-                // RotateTowards a no-op.
-                gun.localRotation = qGunCache;
-
                 gun.localRotation = Quaternion.RotateTowards(gun.localRotation, qGunCache, gunDegreesPerSecond * Time.deltaTime);
                 trans.localRotation = Quaternion.RotateTowards(base.transform.localRotation, qTurretCache, turretDegreesPerSecond * Time.deltaTime);
 
@@ -402,10 +398,11 @@ public class Turret_CS : MonoBehaviour
 
     /// <summary>
     /// Ends a shot: the laser stays on for laserShotDuration, a projectile waits 0.01 s; then
-    /// cooldown begins with timer reset.
+    /// cooldown begins with timer reset. No new shot starts while it runs.
     /// </summary>
     IEnumerator EndFiring()
     {
+        isFiring = true;
         if (isLaser)
         {
             yield return new WaitForSeconds(laserShotDuration);
@@ -418,6 +415,7 @@ public class Turret_CS : MonoBehaviour
         { aiLaser.firing = false; }
         isCooling = true;
         timer = 0f;
+        isFiring = false;
     }
 
     /// <summary>

@@ -102,8 +102,9 @@ public class VoxelDamageManager : MonoBehaviour {
 		
 		if (col.transform.root.GetComponent<Rigidbody>() && isSuperBounceOn) {
 			// AI vehicles never push the player. For that contact no chunk explosion follows
-			// either.
+			// either, but the cooldown still runs.
 			if (!isPlayer && col.transform.root.tag == "Player") {
+				StartCoroutine(ReEnableCollision());
 				return;
 			}
 			

@@ -177,6 +177,8 @@ public class VoxelEnemy : MonoBehaviour
     {
         if (isDead) return;
 
+        // The death sound plays before isDead is set; CharacterSounds is silent for the dead.
+        CharacterSounds();
         isDead = true;
         gameObject.GetComponent<Wander>().enabled = false;
         gameObject.GetComponent<CharacterController>().enabled = false;
@@ -184,8 +186,6 @@ public class VoxelEnemy : MonoBehaviour
         gameObject.GetComponent<NavMeshAgent>().enabled = false;
 
         VoxelFpsManager.Instance.transform.SendMessage("AddDeadZombie", SendMessageOptions.DontRequireReceiver);
-
-        CharacterSounds();
 
         foreach (Transform trans in picaVoxelParts)
         {
@@ -208,6 +208,7 @@ public class VoxelEnemy : MonoBehaviour
     public void EnemyReachedDeadZone()
     {
 
+        CharacterSounds();
         isDead = true;
         gameObject.GetComponent<Wander>().enabled = false;
         gameObject.GetComponent<CharacterController>().enabled = false;
@@ -215,8 +216,6 @@ public class VoxelEnemy : MonoBehaviour
         gameObject.GetComponent<NavMeshAgent>().enabled = false;
 
         VoxelFpsManager.Instance.transform.SendMessage("AddDeadZombie", SendMessageOptions.DontRequireReceiver);
-
-        CharacterSounds();
 
         foreach (Transform trans in picaVoxelParts)
         {

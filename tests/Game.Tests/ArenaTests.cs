@@ -67,6 +67,13 @@ public class ArenaTests
         Collision hit = new Collision { collider = opponent.FindChild("Chasis").GetComponent<Collider>(), contacts = new[] { new ContactPoint { point = opponent.position } } };
         GameObject.Find("PlayerCar").SendMessage("OnCollisionEnter", hit, SendMessageOptions.DontRequireReceiver);
         Assert.True(body.velocity.magnitude > 1f);
+
+        // The opponent's own contact with the player pushes nothing, and a later crash still costs it voxels.
+        opponent.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = GameObject.Find("PlayerCar").transform.FindChild("Chasis").GetComponent<Collider>(), contacts = hit.contacts }, SendMessageOptions.DontRequireReceiver);
+        Play.Run(0.2f);
+        opponent.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = GameObject.Find("Coin").GetComponent<Collider>(), contacts = hit.contacts }, SendMessageOptions.DontRequireReceiver);
+        Play.Run(0.1f);
+        Assert.True(opponent.GetComponent<VoxelDamageManager>().destroyedChunks > 0);
     }
 
     [Fact]

@@ -61,20 +61,35 @@ public class TurretTests
     [Fact]
     public void ShotsAreSpacedByTheCooldown()
     {
-        Play.Scene(2);
-        Play.Run(5.1f);
-        Park(Play.Arena.activeAiTransforms[0], 12f);
-        List<float> shots = new List<float>();
+        Play.Scene(2, "_spawnDelayCar", "1", "_maxOpponentsCar", "2");
+        Play.Run(6.1f);
+        // A gun car and a laser car side by side, facing the player.
+        foreach (Transform car in Play.Arena.activeAiTransforms)
+        {
+            Park(car, 15f);
+            car.position += new Vector3(car.name.StartsWith("Laser") ? 3f : -3f, 0f, 0f);
+            car.rotation = Quaternion.Euler(0f, 180f, 0f);
+        }
+        Turret_CS enemy = Play.Arena.activeAiTransforms[0].GetComponentInChildren<Turret_CS>();
+        csLaserFireController laser = Play.Arena.activeAiTransforms[1].GetComponentInChildren<csLaserFireController>();
+        List<float> shells = new List<float>(), bullets = new List<float>(), lasers = new List<float>();
         HashSet<Rigidbody> seen = new HashSet<Rigidbody>();
+        bool wasFiring = false;
         for (int i = 0; i < 400; i++)
         {
             Engine.Frame(0.02f);
-            foreach (Rigidbody shell in Object.FindObjectsOfType<Rigidbody>().Where(r => r.name == "Shell(Clone)"))
-                if (seen.Add(shell)) shots.Add(Time.time);
+            foreach (Rigidbody shot in Object.FindObjectsOfType<Rigidbody>().Where(r => r.name == "Shell(Clone)" || r.name == "Bullet(Clone)"))
+                if (seen.Add(shot)) (shot.name == "Shell(Clone)" ? shells : bullets).Add(Time.time);
+            if (laser.firing && !wasFiring) lasers.Add(Time.time);
+            wasFiring = laser.firing;
         }
-        // The idle timer runs before the first shot, so the first cooldown may end early.
-        Assert.True(shots.Count >= 3, string.Join(",", shots));
-        for (int i = 2; i < shots.Count; i++) Assert.True(shots[i] - shots[i - 1] >= PlayerTurret.timerLimit - 0.03f, string.Join(",", shots));
+        string all = string.Join(",", shells) + " / " + string.Join(",", bullets) + " / " + string.Join(",", lasers);
+        // The idle timer runs before the player's first shot, so its first cooldown may end early.
+        Assert.True(shells.Count >= 3 && bullets.Count >= 2 && lasers.Count >= 2, all);
+        for (int i = 2; i < shells.Count; i++) Assert.True(shells[i] - shells[i - 1] >= PlayerTurret.timerLimit - 0.03f, all);
+        // An enemy gun fires once per cooldown; a laser shot lasts its duration and then cools.
+        for (int i = 1; i < bullets.Count; i++) Assert.True(bullets[i] - bullets[i - 1] >= enemy.timerLimit - 0.03f, all);
+        for (int i = 1; i < lasers.Count; i++) Assert.InRange(lasers[i] - lasers[i - 1], enemy.laserShotDuration + enemy.timerLimit - 0.05f, enemy.laserShotDuration + enemy.timerLimit + 0.1f);
     }
 
     [Fact]
