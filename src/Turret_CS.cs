@@ -361,15 +361,7 @@ public class Turret_CS : MonoBehaviour
                                         StartCoroutine(EndFiring());
                                     }
                                 }
-                                else
-                                {
-                                    //Cooling Down.. The timer itself advances once per frame above.
-                                    if (timer >= timerLimit)
-                                    {
-                                        timer = 0f;
-                                        isCooling = false;
-                                    }
-                                }
+                                // While cooling, the timer block above advances and ends the cooldown.
                             }
                         }
                     }

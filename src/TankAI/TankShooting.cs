@@ -177,7 +177,6 @@ namespace TankAI
             float g = Physics.gravity.y;
             // g is negative in Unity, so these products carry its sign.
             float gR = g * r;
-            float gY = g * y;
             float gRSqr = g * rSqr;
 
             // Launch Angle calculations
