@@ -15,16 +15,16 @@ public class OrbitCamera : MonoBehaviour
 
     private void Start()
     {
-        Vector3 eulerAngles = base.transform.eulerAngles;
+        Vector3 eulerAngles = transform.eulerAngles;
         this.x = eulerAngles.y;
         // The pitch is fixed at 2 degrees rather than taken from the current rotation; smoothY
         // eases towards it from the starting pitch.
         this.y = 2;
         this.smoothX = eulerAngles.y;
         this.smoothY = eulerAngles.x;
-        if (base.GetComponent<Rigidbody>())
+        if (GetComponent<Rigidbody>())
         {
-            base.GetComponent<Rigidbody>().freezeRotation = true;
+            GetComponent<Rigidbody>().freezeRotation = true;
         }
     }
 
@@ -45,8 +45,8 @@ public class OrbitCamera : MonoBehaviour
             // The camera sits 1 unit above and `distance` units behind the target along the
             // rotated axis.
             Vector3 position = (rotation * new Vector3(0f, 1, -distance)) + this.target.position;
-            base.transform.rotation = rotation;
-            base.transform.position = position;
+            transform.rotation = rotation;
+            transform.position = position;
         }
     }
 

@@ -100,7 +100,7 @@ public class Turret_CS : MonoBehaviour
 
         // Player or enemy role comes only from the root object's tag, so a vehicle tagged anything
         // but "Player" acts as an enemy turret.
-        if (trans.root.transform.tag == "Player")
+        if (trans.root.tag == "Player")
         {
             isPlayer = true;
         }
@@ -122,7 +122,7 @@ public class Turret_CS : MonoBehaviour
             {
                 // Weapon components are looked up on direct children of "Turret" tagged
                 // "TurretUpper"; aiGun or aiLaser stays null if none exists.
-                Transform turCache = this.gameObject.transform.FindChild("Turret") as Transform;
+                Transform turCache = this.gameObject.transform.FindChild("Turret");
                 foreach (Transform child in turCache)
                 {
                     ///Standard weapon code///
@@ -231,7 +231,7 @@ public class Turret_CS : MonoBehaviour
                 InputX = Input.GetAxis("Mouse X") * 10;
                 InputY = Input.GetAxis("Mouse Y") * 10;
             }
-            else if (isMobile.Equals(true))
+            else
             {
                 InputX = playerInput.LookInput().x + playerInput.ShotInput().x;
                 InputY = playerInput.LookInput().y + playerInput.ShotInput().y;
@@ -283,20 +283,20 @@ public class Turret_CS : MonoBehaviour
                 }
                 Debug.DrawRay(gun.position, gun.transform.forward * maxTargetingDistance);
 
-                // a is the target's height along the turret's up axis; subtracting it projects the
-                // target onto the turret plane so the turret only yaws.
-                float a = Vector3.Dot(trans.up, target.position - trans.position);
-                Vector3 a2 = target.position - (trans.up * a);
-                qTurret = Quaternion.LookRotation(a2 - trans.position, base.transform.up);
+                // targetHeight is the target's height along the turret's up axis; subtracting it
+                // projects the target onto the turret plane so the turret only yaws.
+                float targetHeight = Vector3.Dot(trans.up, target.position - trans.position);
+                Vector3 flatTarget = target.position - (trans.up * targetHeight);
+                qTurret = Quaternion.LookRotation(flatTarget - trans.position, transform.up);
 
-                trans.rotation = Quaternion.RotateTowards(base.transform.rotation, qTurret, turretDegreesPerSecond * Time.deltaTime);
-                // The gun pitch is built in local space from height a and flat distance, so the
+                trans.rotation = Quaternion.RotateTowards(transform.rotation, qTurret, turretDegreesPerSecond * Time.deltaTime);
+                // The gun pitch is built in local space from targetHeight and flat distance, so the
                 // gun only pitches.
-                Vector3 vector6 = new Vector3(0f, a, (a2 - base.transform.position).magnitude);
+                Vector3 gunAim = new Vector3(0f, targetHeight, (flatTarget - transform.position).magnitude);
                 // aiAimOffset adds random error so enemy shots scatter more the farther the player
                 // is.
-                if (!isPlayer) vector6 = vector6 + aiAimOffset;
-                qGun = Quaternion.LookRotation(vector6);
+                if (!isPlayer) gunAim = gunAim + aiAimOffset;
+                qGun = Quaternion.LookRotation(gunAim);
                 // The gun stops following once the wanted pitch would exceed maxGunAngle from its
                 // rest pose, and keeps its last rotation.
                 if (Quaternion.Angle(this.qGunStart, this.qGun) <= this.maxGunAngle)
@@ -382,7 +382,7 @@ public class Turret_CS : MonoBehaviour
                 }
 
                 gun.localRotation = Quaternion.RotateTowards(gun.localRotation, qGunCache, gunDegreesPerSecond * Time.deltaTime);
-                trans.localRotation = Quaternion.RotateTowards(base.transform.localRotation, qTurretCache, turretDegreesPerSecond * Time.deltaTime);
+                trans.localRotation = Quaternion.RotateTowards(transform.localRotation, qTurretCache, turretDegreesPerSecond * Time.deltaTime);
 
             }
         }
@@ -485,35 +485,35 @@ public class Turret_CS : MonoBehaviour
             {
                 float[] distances = new float[vam.activeAiTransforms.Length];
                 int count = 0;
-                foreach (Transform store in vam.activeAiTransforms)
+                foreach (Transform opponent in vam.activeAiTransforms)
                 {
-                    distances[count] = store.GetComponent<VoxelDamageManager>().isDead ? float.PositiveInfinity : (store.position - this.transform.position).sqrMagnitude;
+                    distances[count] = opponent.GetComponent<VoxelDamageManager>().isDead ? float.PositiveInfinity : (opponent.position - this.transform.position).sqrMagnitude;
                     count++;
                 }
                 float minDistance = MinValue(distances);
-                int avoidIndex = 0;
-                int finalIndex = 0;
+                int nearestIndex = 0;
+                int index = 0;
                 currentTargetDistance = minDistance;
-                foreach (float tempfloat in distances)
+                foreach (float distance in distances)
                 {
                     // Wrecks count as infinitely far, so the nearest live opponent wins (the last one
                     // on a tie); with none alive the distance is infinite and there is no target.
-                    if (tempfloat == minDistance)
+                    if (distance == minDistance)
                     {
-                        if (!vam.activeAiTransforms[finalIndex].GetComponent<VoxelDamageManager>().isDead)
+                        if (!vam.activeAiTransforms[index].GetComponent<VoxelDamageManager>().isDead)
                         {
-                            avoidIndex = finalIndex;
-                            currentTargetDistance = tempfloat;
+                            nearestIndex = index;
+                            currentTargetDistance = distance;
                         }
                     }
-                    finalIndex++;
+                    index++;
                 }
 
                 if (currentTargetDistance < (this.maxTargetingDistance * this.maxTargetingDistance))
                 {
                     // Enemies are aimed at their "COM" child, spelled differently from the
                     // player's "CoM".
-                    target = (vam.activeAiTransforms[avoidIndex].FindChild("COM")).transform;
+                    target = (vam.activeAiTransforms[nearestIndex].FindChild("COM")).transform;
                 }
                 else
                 {
@@ -534,31 +534,31 @@ public class Turret_CS : MonoBehaviour
             {
                 float[] distances = new float[TankArenaManager.Instance.activeAiTransforms.Length];
                 int count = 0;
-                foreach (Transform store in TankArenaManager.Instance.activeAiTransforms)
+                foreach (Transform opponent in TankArenaManager.Instance.activeAiTransforms)
                 {
-                    distances[count] = store.GetComponent<VoxelDamageManager>().isDead ? float.PositiveInfinity : (store.position - this.transform.position).sqrMagnitude;
+                    distances[count] = opponent.GetComponent<VoxelDamageManager>().isDead ? float.PositiveInfinity : (opponent.position - this.transform.position).sqrMagnitude;
                     count++;
                 }
                 float minDistance = MinValue(distances);
-                int avoidIndex = 0;
-                int finalIndex = 0;
+                int nearestIndex = 0;
+                int index = 0;
                 currentTargetDistance = minDistance;
-                foreach (float tempfloat in distances)
+                foreach (float distance in distances)
                 {
-                    if (tempfloat == minDistance)
+                    if (distance == minDistance)
                     {
-                        if (!TankArenaManager.Instance.activeAiTransforms[finalIndex].GetComponent<VoxelDamageManager>().isDead)
+                        if (!TankArenaManager.Instance.activeAiTransforms[index].GetComponent<VoxelDamageManager>().isDead)
                         {
-                            avoidIndex = finalIndex;
-                            currentTargetDistance = tempfloat;
+                            nearestIndex = index;
+                            currentTargetDistance = distance;
                         }
                     }
-                    finalIndex++;
+                    index++;
                 }
 
                 if (currentTargetDistance < (this.maxTargetingDistance * this.maxTargetingDistance))
                 {
-                    target = (TankArenaManager.Instance.activeAiTransforms[avoidIndex].FindChild("COM")).transform;
+                    target = (TankArenaManager.Instance.activeAiTransforms[nearestIndex].FindChild("COM")).transform;
                 }
                 else
                 {
