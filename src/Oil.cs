@@ -6,9 +6,6 @@ public class Oil : MonoBehaviour {
 	public WheelCollider[] wheelColliders;
 
 	public float targetSlip = 0.25f;
-	float[] defaultSlips;
-
-	WheelFrictionCurve[] frictionCurves;
 
 	RCCSkidmarks skidmarks;
 

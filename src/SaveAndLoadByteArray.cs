@@ -43,12 +43,12 @@ public class SaveAndLoadByteArray : MonoBehaviour {
 
 		devideString = xml.Split(new[] { "\n" }, StringSplitOptions.None).ToList();
 		
-		for(int i = 0; i <= devideString.ToArray().Length - 1; i++) {
+		for(int i = 0; i <= devideString.Count - 1; i++) {
 			PlayerPrefs.SetString(key+i, devideString[i]);
 		}
-		PlayerPrefs.SetInt(key+"size", devideString.ToArray().Length);
+		PlayerPrefs.SetInt(key+"size", devideString.Count);
 		
-		Debug.Log ("Saved something, byte array lenght: "+byteArray.Length+", key+size: "+key+"size = "+devideString.ToArray().Length);
+		Debug.Log ("Saved something, byte array lenght: "+byteArray.Length+", key+size: "+key+"size = "+devideString.Count);
 	}
 
 	public byte[] LoadBytes(string key) {
@@ -93,10 +93,10 @@ public class SaveAndLoadByteArray : MonoBehaviour {
 	/// Reads two hex digits per byte, so "0AFF" gives {10, 255}.
 	/// </summary>
 	public byte[] StringToByteArray(string hex) {
-		int name = hex.Length;
-		byte[] b = new byte[name / 2];
+		int hexLength = hex.Length;
+		byte[] b = new byte[hexLength / 2];
 		
-		for (int i = 0; i < name; i += 2) {
+		for (int i = 0; i < hexLength; i += 2) {
 			b[i / 2] = Convert.ToByte(hex.Substring(i, 2), 16);
 		}
 		

@@ -180,8 +180,8 @@ public class VoxelArenaManager : MonoBehaviour {
 		}
 
 		int randIndex = Random.Range(0,inactiveAiTransforms.Length);
-		GameObject a = inactiveAiTransforms[randIndex].gameObject;
-		a.GetComponent<VoxelDamageManager>().isActive = true;
+		GameObject opponent = inactiveAiTransforms[randIndex].gameObject;
+		opponent.GetComponent<VoxelDamageManager>().isActive = true;
 		currentOpponentCount++;
 
 		//build a new array of active cars (maybe this is overkill)
@@ -213,7 +213,7 @@ public class VoxelArenaManager : MonoBehaviour {
 
 		// Position, physics and scripts are restored only after the arrays are rebuilt, so this
 		// car is already counted active.
-		ActivateNewOpponent(a);
+		ActivateNewOpponent(opponent);
 	}
 
 	void ActivateNewOpponent(GameObject g) {
@@ -221,7 +221,6 @@ public class VoxelArenaManager : MonoBehaviour {
 		// The exclusive int max covers every free spawn point.
 		int maxSpans = allSpanPositions.Count;
 		int randIndex = Random.Range(0,maxSpans);
-		g.transform.position = allSpanPositions[randIndex].position;
 		g.transform.position = allSpanPositions[randIndex].position;
 		// The used point is taken out of the free list so the next spawns go elsewhere.
 		Transform usedSpawn = allSpanPositions[randIndex];
@@ -237,7 +236,7 @@ public class VoxelArenaManager : MonoBehaviour {
 			m.enabled = true;
 		}
 
-		if((bool)g.GetComponent<NavMeshAgent>()) {
+		if(g.GetComponent<NavMeshAgent>()) {
 			g.GetComponent<NavMeshAgent>().enabled = true;
 		}
 		StartCoroutine(ShowGreenLabel("Opponent ready!"));
@@ -301,10 +300,10 @@ public class VoxelArenaManager : MonoBehaviour {
 		v.smokeParticle.SetActive(false);
 		v.hpCanvas.SetActive(true); //reactiva ruedas y barra de vida
 		// The health drops where the opponent was destroyed, before the wreck is parked.
-		if((bool)destructionGO.GetComponent<TankAI.TankAITH>()) {
+		if(destructionGO.GetComponent<TankAI.TankAITH>()) {
 			gameObject.GetComponent<PowerUpManagerVoxel>().DropHealth(destructionGO.GetComponent<TankAI.TankAITH>().centerOfMass);
 		}
-		if((bool)destructionGO.GetComponent<SAICSmartAICar>()) {
+		if(destructionGO.GetComponent<SAICSmartAICar>()) {
 			gameObject.GetComponent<PowerUpManagerVoxel>().DropHealth(destructionGO.transform);
 		}
         destructionGO.transform.position = inactivePosition.position;
@@ -320,12 +319,12 @@ public class VoxelArenaManager : MonoBehaviour {
 			}
 		}
 
-		if((bool)destructionGO.GetComponent<SAICSmartAICar>()) {
+		if(destructionGO.GetComponent<SAICSmartAICar>()) {
 			destructionGO.GetComponent<SAICSmartAICar>().navigator.Resume();
 			destructionGO.GetComponent<SAICSmartAICar>().enabled = true;
 		}
 
-		if((bool)destructionGO.GetComponent<NavMeshAgent>()) {
+		if(destructionGO.GetComponent<NavMeshAgent>()) {
 			destructionGO.GetComponent<NavMeshAgent>().Resume();
 		}
 		// Frees one slot under maxOpponents for the next spawn tick.

@@ -23,10 +23,10 @@ public class VoxelClickActions : MonoBehaviour {
 		Volume voxelVolumeMain = vem.eoVolume;
 		
 		for (float i = 0; i < 50f; i=i+0.05f) {
-			Voxel? hh = voxelVolumeMain.GetVoxelAtWorldPosition(r.GetPoint(i));
+			Voxel? sampledVoxel = voxelVolumeMain.GetVoxelAtWorldPosition(r.GetPoint(i));
 			
-			if (hh.HasValue) {
-				if (hh.Value.Active) {
+			if (sampledVoxel.HasValue) {
+				if (sampledVoxel.Value.Active) {
 					if (addVoxel == (int) VoxelEditorManager.voxelActionTypes.Create) {
 						// Create builds one step back along the ray, in the cell in front of the
 						// hit face, and only if that cell is empty.
@@ -103,10 +103,10 @@ public class VoxelClickActions : MonoBehaviour {
 		Vector3 returnVector = new Vector3(0f, 0f, 0f);
 
 		for (float i = 0; i < 50f; i=i+0.05f) {
-			Voxel? hh = voxelVolumeMain.GetVoxelAtWorldPosition(r.GetPoint(i));
+			Voxel? sampledVoxel = voxelVolumeMain.GetVoxelAtWorldPosition(r.GetPoint(i));
 			
-			if (hh.HasValue) {
-				if (hh.Value.Active) {
+			if (sampledVoxel.HasValue) {
+				if (sampledVoxel.Value.Active) {
 					clickExecuted = true;
 					returnVector = r.GetPoint(i);
 				}
@@ -128,10 +128,10 @@ public class VoxelClickActions : MonoBehaviour {
 		Vector3 buildPos = new Vector3(0f, 0f, 0f);
 
 		for (float i = 0; i < 50f; i=i+0.05f) {
-			Voxel? hh = voxelVolumeMain.GetVoxelAtWorldPosition(r.GetPoint(i));
+			Voxel? sampledVoxel = voxelVolumeMain.GetVoxelAtWorldPosition(r.GetPoint(i));
 			
-			if (hh.HasValue) {
-				if (hh.Value.Active) {
+			if (sampledVoxel.HasValue) {
+				if (sampledVoxel.Value.Active) {
 					clickExecuted = true;
 					buildPos = r.GetPoint(i);
 					

@@ -111,10 +111,10 @@ public class VoxelDamageManager : MonoBehaviour {
 			var hitPos = col.contacts[0].point;
 			//AddExplosionForce
 
-			float newHPNoiseH = Random.Range(-0.2f,0f);
+			float hitHeightNoise = Random.Range(-0.2f,0f);
 			// Lowers the force origin by up to 0.2 units below the contact, so the push has a
 			// varying upward part.
-			hitPos = hitPos + new Vector3(0f, newHPNoiseH, 0f);
+			hitPos = hitPos + new Vector3(0f, hitHeightNoise, 0f);
 			// Only half of rigidHitForce is applied, so the default 500000 gives 250000.
 			col.transform.root.GetComponent<Rigidbody>().AddExplosionForce(rigidHitForce/2, hitPos, rigitHitRadius, 0.0f);
 		}
@@ -136,8 +136,8 @@ public class VoxelDamageManager : MonoBehaviour {
 		
 		// The exploder is placed somewhere within 1 unit of the centre of mass, so repeated hits
 		// strip different chunks.
-		var rndDvirgaPos = Random.insideUnitSphere*1.0f;
-		exploder.transform.position = com.position+rndDvirgaPos;
+		var exploderOffset = Random.insideUnitSphere*1.0f;
+		exploder.transform.position = com.position+exploderOffset;
 
 		exploder.Explode(new Vector3(0f,3f,0f))	;
 		StartCoroutine(ReEnableCollision());

@@ -126,7 +126,7 @@ public class VoxelEnemy : MonoBehaviour
             trans.gameObject.AddComponent<BoxCollider>();
             trans.gameObject.GetComponent<BoxCollider>().size = cachedCollider.size;
 
-            Vector3 preCenter = new Vector3(cachedCollider.center.x + cachedCollider.transform.localPosition.x, cachedCollider.center.y + cachedCollider.transform.localPosition.y, cachedCollider.center.z + cachedCollider.transform.localPosition.z);
+            Vector3 preCenter = cachedCollider.center + cachedCollider.transform.localPosition;
 
             trans.gameObject.GetComponent<BoxCollider>().center = preCenter;
 

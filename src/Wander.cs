@@ -71,7 +71,7 @@ public class Wander : MonoBehaviour
 
         agent = GetComponent<NavMeshAgent>();
         timer = wanderTimer;
-        playerTransform = ALRORIOSingleton<GameManager>.I.playerObject.transform; ;
+        playerTransform = ALRORIOSingleton<GameManager>.I.playerObject.transform;
 
         activeTarget = VoxelFpsManager.Instance.activeEndPoint;
 
@@ -204,7 +204,6 @@ public class Wander : MonoBehaviour
 
     void PlayerHeadingRoutine()
     {
-        Quaternion targetPlayerRotation = Quaternion.LookRotation((playerTransform.position - transform.position).normalized);
         targetRotation = (playerTransform.position - transform.position);
     }
 
