@@ -397,9 +397,9 @@ public class PlayerHandler : MonoBehaviour
 
     void TakenPointsLabel(int points)
     {
-        GameObject d = (GameObject)Instantiate(takenPointsLabel, MenuHandlerGameplay.Instance.gameplayCanvas.transform.position, Quaternion.identity);
-        d.transform.SetParent(MenuHandlerGameplay.Instance.gameplayCanvas.transform);
-        d.GetComponentInChildren<Text>().text = "+" + points.ToString();
+        GameObject pointsLabel = (GameObject)Instantiate(takenPointsLabel, MenuHandlerGameplay.Instance.gameplayCanvas.transform.position, Quaternion.identity);
+        pointsLabel.transform.SetParent(MenuHandlerGameplay.Instance.gameplayCanvas.transform);
+        pointsLabel.GetComponentInChildren<Text>().text = "+" + points.ToString();
     }
 
 }

@@ -144,10 +144,9 @@ public class VoxelEnemy : MonoBehaviour
         auS.loop = false;
         auS.playOnAwake = false;
         auS.volume = 0.33f;
-        int cacheSound = wanderSounds.Length;
         // One sound is picked per enemy and reused; an empty wanderSounds array makes
         // CharacterSounds throw.
-        randSoundIndex = UnityEngine.Random.Range(0, cacheSound);
+        randSoundIndex = UnityEngine.Random.Range(0, wanderSounds.Length);
     }
 
     public void CharacterSounds()
