@@ -70,8 +70,8 @@ public class TurretTests
             car.position += new Vector3(car.name.StartsWith("Laser") ? 3f : -3f, 0f, 0f);
             car.rotation = Quaternion.Euler(0f, 180f, 0f);
         }
-        Turret_CS enemy = Play.Arena.activeAiTransforms[0].GetComponentInChildren<Turret_CS>();
-        csLaserFireController laser = Play.Arena.activeAiTransforms[1].GetComponentInChildren<csLaserFireController>();
+        Turret_CS enemy = Play.Arena.activeAiTransforms.First(c => !c.name.StartsWith("Laser")).GetComponentInChildren<Turret_CS>();
+        csLaserFireController laser = Play.Arena.activeAiTransforms.First(c => c.name.StartsWith("Laser")).GetComponentInChildren<csLaserFireController>();
         List<float> shells = new List<float>(), bullets = new List<float>(), lasers = new List<float>();
         HashSet<Rigidbody> seen = new HashSet<Rigidbody>();
         bool wasFiring = false;
